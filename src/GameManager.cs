@@ -175,7 +175,7 @@ public static void CheckForNewMechanics() {
         foreach(InstructionType mechanic in instructionsOnDeck) {
             // There is no break: every listed mechanic is checked and marked as seen, not just the
             // first unseen one.
-            if(!DataManager.HasSeenMechanic(mechanic, addAsSeen: true)) {
+            if(!DataManager.HasSeenMechanic(mechanic, saveIfNot: true)) {
                 hasMechanicsToReview = true;
             }
         }

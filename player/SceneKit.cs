@@ -1,0 +1,68 @@
+using System;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+/// <summary>
+/// Helpers the player's scene builders share: the scene files do not exist, so every object a
+/// scene holds is made here in code.
+/// </summary>
+public static class SceneKit {
+    public static GameObject Make(string name, Transform parent = null, bool active = true) {
+        var go = new GameObject(name);
+        if(parent != null) {
+            go.transform.SetParent(parent, false);
+        }
+        if(!active) {
+            go.SetActive(false);
+        }
+        return go;
+    }
+
+    public static T Add<T>(string name, Transform parent = null, bool active = true) where T : Component {
+        return Make(name, parent, active).AddComponent<T>();
+    }
+
+    public static Text MakeText(string name, Transform parent, string text = "") {
+        var label = Add<Text>(name, parent);
+        label.text = text;
+        return label;
+    }
+
+    public static Image MakeImage(string name, Transform parent, bool active = true) {
+        return Add<Image>(name, parent, active);
+    }
+
+    /// <summary>A Button named after the method it calls, wired through onClick as the scene was.</summary>
+    public static Button MakeButton(string name, Transform parent, UnityAction onClick, bool active = true) {
+        var button = Add<Button>(name, parent, active);
+        if(onClick != null) {
+            button.onClick.AddListener(onClick);
+        }
+        return button;
+    }
+
+    /// <summary>A clip of the given length with an optional animation event, added to the Animation.</summary>
+    public static AnimationClip AddClip(Animation animation, string clipName, float length, string eventName = null, float eventTime = 0f) {
+        var clip = new AnimationClip();
+        clip.name = clipName;
+        clip.legacy = true;
+        if(eventName != null) {
+            var evt = new AnimationEvent();
+            evt.functionName = eventName;
+            evt.time = eventTime;
+            clip.AddEvent(evt);
+        }
+        SetLength(clip, length);
+        animation.AddClip(clip, clipName);
+        if(animation.clip == null) {
+            animation.clip = clip;
+        }
+        return clip;
+    }
+
+    static void SetLength(AnimationClip clip, float length) {
+        // Unity computes a clip's length from its curves; the stand-in's clips carry it directly.
+        typeof(AnimationClip).GetProperty("length").SetValue(clip, length);
+    }
+}

@@ -1,0 +1,99 @@
+using UnityEngine;
+using SimpleJSON;
+
+/// <summary>
+/// Text of the current language, read from Resources/Localization.json: one object per Language
+/// name holding "stages" (by id), "headings" and "misc" (by key), "intro" and "outro" (one line
+/// per panel) and "instructions" (title and description by InstructionType name).
+/// </summary>
+public class Localization : MonoBehaviour {
+
+	private const string dataFile = "Localization";
+
+	// The current language's object; loaded on first use if Init has not run yet.
+	private static JSONNode current;
+	private static bool loaded;
+
+	public void Init() {
+		Load();
+	}
+
+	static void Load() {
+		loaded = true;
+		TextAsset asset = Resources.Load<TextAsset>(dataFile);
+		// Without the file every lookup reports its missing entry.
+		string json = asset != null ? asset.text : "{}";
+		if (asset == null)
+			Debug.LogError("[Developer] Localization data \"" + dataFile + "\" is missing from Resources.");
+
+		current = JSON.Parse(json)[DataManager.language.ToString()];
+		if (asset != null && current == null)
+			Debug.LogError("[Developer] Localization data has no " + DataManager.language + " text.");
+	}
+
+	static JSONNode Current {
+		get {
+			if (!loaded)
+				Load();
+			return current;
+		}
+	}
+
+	public static string GetStageName(int id) {
+		return Read(Current["stages"][id.ToString()], "stages/" + id);
+	}
+
+	/// <summary>
+	/// category is "headings" or "misc".
+	/// </summary>
+	public static string GetValue(string category, string key) {
+		return Read(Current[category][key], category + "/" + key);
+	}
+
+	public static string GetIntroDialogue(int panelIndex) {
+		return Read(Current["intro"][panelIndex], "intro/" + panelIndex);
+	}
+
+	public static string GetOutroDialogue(int panelIndex) {
+		return Read(Current["outro"][panelIndex], "outro/" + panelIndex);
+	}
+
+	/// <summary>
+	/// id is the InstructionType value; returns { title, description }.
+	/// </summary>
+	public static string[] GetInstruction(int id) {
+		string type = ((InstructionType)id).ToString();
+		JSONNode instruction = Current["instructions"][type];
+		return new string[] {
+			Read(instruction["title"], "instructions/" + type + "/title"),
+			Read(instruction["description"], "instructions/" + type + "/description")
+		};
+	}
+
+	/// <summary>
+	/// Saves the choice, reloads the text and refreshes the stage titles and the localized labels
+	/// now showing; hidden ones refresh themselves when enabled.
+	/// </summary>
+	public static void ChangeLanguage(Language newLanguage) {
+		DataManager.SetLanguage(newLanguage);
+		Load();
+
+		if (GameSettings.stages != null)
+			GameSettings.stages.ForEach(stage => stage.RefreshTitle());
+
+		foreach (EnvironmentInfo environment in FindObjectsOfType<EnvironmentInfo>())
+			environment.RefreshText();
+		foreach (LoadFromLocalization label in FindObjectsOfType<LoadFromLocalization>())
+			label.RefreshText();
+	}
+
+	// A missing entry is reported and shown as its path, so the gap is visible on screen.
+	static string Read(JSONNode node, string path) {
+		if (node == null) {
+			Debug.LogWarning("[Localization] No " + DataManager.language + " text for " + path);
+			Logger.Warning("No " + DataManager.language + " text for " + path);
+			return path;
+		}
+		return node.Value;
+	}
+}
