@@ -39,7 +39,9 @@ static class Board {
     public static Grid Build() {
         var go = Make("Grid", null, false);
         go.layer = 9;                       // the drag plane DraggableObject raycasts
-        LevelScene.Box(go, Vector3.one);    // Grid.Start sizes it to the board
+        // Grid.Start sizes it to the board and keeps its depth: its front face is at the contents'
+        // depth (z -2), so a dragged piece follows the pointer there.
+        LevelScene.Box(go, Vector3.one).center = new Vector3(0, 0, -1.5f);
         grid = go.AddComponent<Grid>();
         grid.tileUnitSize = Unit;
         grid.gridSize = new Vector2(Columns, Rows);
