@@ -64,25 +64,7 @@ static class HudBuilder {
     }
 
     static InstructionsController BuildInstructions(Transform parent) {
-        var screen = Make("InstructionsScreen", parent, false);
-        var help = screen.AddComponent<InstructionsController>();
-        help.scrollContent = (RectTransform)new GameObject("Pages", typeof(RectTransform)).transform;
-        help.scrollContent.SetParent(screen.transform, false);
-        var types = (InstructionType[])System.Enum.GetValues(typeof(InstructionType));
-        help.instructions = new Instruction[types.Length];
-        for (int i = 0; i < types.Length; i++) {
-            var page = Add<Instruction>("Instruction" + types[i], help.scrollContent, false);
-            page.instructionType = types[i];
-            page.scrollMarker = -1000f * i;
-            page.title = MakeText("InstructionTitle", page.transform);
-            page.description = MakeText("InstructionDescription", page.transform);
-            help.instructions[i] = page;
-        }
-        help.backButton = MakeButton("ExitInstructionsMainMenu", screen.transform, help.ExitInstructionsMainMenu);
-        help.previousButton = MakeButton("PreviousScreen", screen.transform, help.PreviousScreen);
-        help.nextButton = MakeButton("NextScreen", screen.transform, help.NextScreen);
-        help.readyButton = MakeButton("Ready", screen.transform, null, false);
-        return help;
+        return AddInstructions(Make("InstructionsScreen", parent, false));
     }
 
     static void BuildComplete(HUDController hud, Transform parent) {

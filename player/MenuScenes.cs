@@ -252,23 +252,8 @@ public static class MenuScenes {
 
     static GameObject BuildHelp(Transform canvas, MenuController menu) {
         var screen = Make("HelpScreen", canvas, false);
-        var help = screen.AddComponent<InstructionsController>();
         Localized("HelpHeading", screen.transform, "headings", "help");
-        help.scrollContent = MakeRect("Pages", screen.transform);
-        var types = (InstructionType[])System.Enum.GetValues(typeof(InstructionType));
-        help.instructions = new Instruction[types.Length];
-        for (int i = 0; i < types.Length; i++) {
-            var page = Add<Instruction>("Instruction" + types[i], help.scrollContent, false);
-            page.instructionType = types[i];
-            page.scrollMarker = -1000f * i;   // pages side by side, 1000 units apart
-            page.title = MakeText("InstructionTitle", page.transform);
-            page.description = MakeText("InstructionDescription", page.transform);
-            help.instructions[i] = page;
-        }
-        help.backButton = MakeButton("ExitInstructionsMainMenu", screen.transform, help.ExitInstructionsMainMenu);
-        help.previousButton = MakeButton("PreviousScreen", screen.transform, help.PreviousScreen);
-        help.nextButton = MakeButton("NextScreen", screen.transform, help.NextScreen);
-        help.readyButton = MakeButton("Ready", screen.transform, null, false);
+        AddInstructions(screen);
         return screen;
     }
 

@@ -65,4 +65,29 @@ public static class SceneKit {
         // Unity computes a clip's length from its curves; the stand-in's clips carry it directly.
         typeof(AnimationClip).GetProperty("length").SetValue(clip, length);
     }
+
+    /// <summary>
+    /// An InstructionsController on the screen with its nine pages side by side (1000 units apart)
+    /// and its four buttons, as the help screen and the level's instructions panel both hold it.
+    /// </summary>
+    public static InstructionsController AddInstructions(GameObject screen) {
+        var help = screen.AddComponent<InstructionsController>();
+        help.scrollContent = (RectTransform)new GameObject("Pages", typeof(RectTransform)).transform;
+        help.scrollContent.SetParent(screen.transform, false);
+        var types = (InstructionType[])Enum.GetValues(typeof(InstructionType));
+        help.instructions = new Instruction[types.Length];
+        for(int i = 0; i < types.Length; i++) {
+            var page = Add<Instruction>("Instruction" + types[i], help.scrollContent, false);
+            page.instructionType = types[i];
+            page.scrollMarker = -1000f * i;
+            page.title = MakeText("InstructionTitle", page.transform);
+            page.description = MakeText("InstructionDescription", page.transform);
+            help.instructions[i] = page;
+        }
+        help.backButton = MakeButton("ExitInstructionsMainMenu", screen.transform, help.ExitInstructionsMainMenu);
+        help.previousButton = MakeButton("PreviousScreen", screen.transform, help.PreviousScreen);
+        help.nextButton = MakeButton("NextScreen", screen.transform, help.NextScreen);
+        help.readyButton = MakeButton("Ready", screen.transform, null, false);
+        return help;
+    }
 }
