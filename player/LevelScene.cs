@@ -14,7 +14,6 @@ using static SceneKit;
 public static class LevelScene {
     const int Unit = 4;
     const string TilePath = "Level Editor/Tile";
-    static readonly Color Red = Color.red, Green = Color.green, Blue = Color.blue;
 
     /// <summary>
     /// The level's prefabs, built under the stand-in's inactive prefab holder so they never wake:
@@ -109,8 +108,6 @@ public static class LevelScene {
     }
 
     // ---- shared small builders ----
-
-    public static T AddTo<T>(GameObject go) where T : Component => go.GetComponent<T>() ?? go.AddComponent<T>();
 
     public static BoxCollider Box(GameObject go, Vector3 size, bool trigger = false) {
         var box = go.AddComponent<BoxCollider>();

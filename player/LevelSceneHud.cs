@@ -46,7 +46,7 @@ static class HudBuilder {
         MakeButton("LeaveGamePause", p, () => GM.LeaveGame());
         MakeButton("ShowInstructionsFromButton", p, hud.ShowInstructionsFromButton);
 
-        hud.instructions = BuildInstructions(t);
+        hud.instructions = AddInstructions(Make("InstructionsScreen", t, false));
 
         hud.gameOverScreen = Make("GameOverScreen", t, false);
         var over = hud.gameOverScreen.AddComponent<GameOverSign>();
@@ -56,15 +56,11 @@ static class HudBuilder {
         MakeButton("LeaveGameFail", hud.gameOverScreen.transform, () => GM.LeaveGame());
 
         BuildComplete(hud, t);
-        hud.outroScreen = BuildOutro(t);
+        hud.outroScreen = MenuScenes.BuildStory(t, "Outro");
         hud.characterTabs = BuildTabs(t);
 
         hud.starburstFX = starburst;
         return root;
-    }
-
-    static InstructionsController BuildInstructions(Transform parent) {
-        return AddInstructions(Make("InstructionsScreen", parent, false));
     }
 
     static void BuildComplete(HUDController hud, Transform parent) {
@@ -90,20 +86,6 @@ static class HudBuilder {
         hud.nextLevelButton = MakeButton("GoToNextLevel", panel, hud.GoToNextLevel).gameObject;
         hud.retryButton = MakeButton("ReplayLevelComplete", panel, () => GM.ReplayLevel()).gameObject;
         hud.mapButton = MakeButton("LeaveGameComplete", panel, () => GM.LeaveGame()).gameObject;
-    }
-
-    static GameObject BuildOutro(Transform parent) {
-        var screen = Make("OutroScreen", parent, false);
-        var outro = screen.AddComponent<IntroController>();
-        int panels = MenuScenes.LineCount("outro");
-        outro.panels = new GameObject[panels];
-        for (int i = 0; i < panels; i++) {
-            var panel = MakeImage("OutroPanel" + (i + 1), screen.transform, false);
-            MakeText("OutroText" + (i + 1), panel.transform);
-            outro.panels[i] = panel.gameObject;
-        }
-        MakeButton("OnPressNextButton", screen.transform, outro.OnPressNextButton);
-        return screen;
     }
 
     /// <summary>A Canvas holding the TabManager, which holds a tab per character (named after it).</summary>

@@ -160,9 +160,9 @@ public static class MenuScenes {
 
         // The screens start hidden (the download screen as authored); MenuController shows one.
         menu.levelSelectScreen = BuildLevelSelect(canvas, menu);
-        menu.helpScreen = BuildHelp(canvas, menu);
+        menu.helpScreen = BuildHelp(canvas);
         menu.creditsScreen = BuildCredits(canvas, menu);
-        menu.introScreen = BuildIntro(canvas);
+        menu.introScreen = BuildStory(canvas, "Intro");
         menu.settingsScreen = BuildSettings(canvas, menu);
         menu.codeScreen = BuildCode(canvas, menu);
         menu.downloadScreen = BuildDownload(canvas, menu);
@@ -250,7 +250,7 @@ public static class MenuScenes {
         info.bonusLockGO = MakeImage("BonusLock" + id, info.lockedGO.transform, false).gameObject;
     }
 
-    static GameObject BuildHelp(Transform canvas, MenuController menu) {
+    static GameObject BuildHelp(Transform canvas) {
         var screen = Make("HelpScreen", canvas, false);
         Localized("HelpHeading", screen.transform, "headings", "help");
         AddInstructions(screen);
@@ -276,24 +276,22 @@ public static class MenuScenes {
         go.SetActive(true);
     }
 
-    static GameObject BuildIntro(Transform canvas) {
-        var screen = Make("IntroScreen", canvas, false);
-        var intro = screen.AddComponent<IntroController>();
-        int panels = LineCount("intro");
-        intro.panels = new GameObject[panels];
+    /// <summary>
+    /// The intro or the outro ("Intro", "Outro"): a panel with its text for each story line the
+    /// localization data holds, and the next button.
+    /// </summary>
+    public static GameObject BuildStory(Transform parent, string story) {
+        var screen = Make(story + "Screen", parent, false);
+        var controller = screen.AddComponent<IntroController>();
+        int panels = SimpleJSON.JSON.Parse(Resources.Load<TextAsset>("Localization").text)["English"][story.ToLower()].Count;
+        controller.panels = new GameObject[panels];
         for (int i = 0; i < panels; i++) {
-            var panel = MakeImage("IntroPanel" + (i + 1), screen.transform, false);
-            MakeText("IntroText" + (i + 1), panel.transform);
-            intro.panels[i] = panel.gameObject;
+            var panel = MakeImage(story + "Panel" + (i + 1), screen.transform, false);
+            MakeText(story + "Text" + (i + 1), panel.transform);
+            controller.panels[i] = panel.gameObject;
         }
-        MakeButton("OnPressNextButton", screen.transform, intro.OnPressNextButton);
+        MakeButton("OnPressNextButton", screen.transform, controller.OnPressNextButton);
         return screen;
-    }
-
-    /// <summary>How many story lines the localization data holds (one panel each).</summary>
-    public static int LineCount(string story) {
-        var asset = Resources.Load<TextAsset>("Localization");
-        return asset == null ? 0 : SimpleJSON.JSON.Parse(asset.text)["English"][story].Count;
     }
 
     static GameObject BuildSettings(Transform canvas, MenuController menu) {

@@ -13,7 +13,7 @@ public static class Program {
             settings = PlayerSettings.Parse(args);
         } catch (Exception e) when (e is ArgumentException || e is FormatException) {
             Console.Error.WriteLine(e.Message);
-            Console.Error.WriteLine("settings: --platform NAME --language NAME --scene NAME --prefs FILE --legacy-url URL --obb-source FILE --android-obb --dev --editor --screen WxH");
+            Console.Error.WriteLine("settings: --platform NAME --language NAME --scene NAME --prefs FILE --legacy-url URL --obb-source FILE --obb-path FILE --android-obb --dev --editor --screen WxH");
             return 2;
         }
         PlayerHost.Start(settings);

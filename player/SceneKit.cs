@@ -53,17 +53,12 @@ public static class SceneKit {
             evt.time = eventTime;
             clip.AddEvent(evt);
         }
-        SetLength(clip, length);
+        clip.length = length;   // Unity computes it from the clip's curves
         animation.AddClip(clip, clipName);
         if(animation.clip == null) {
             animation.clip = clip;
         }
         return clip;
-    }
-
-    static void SetLength(AnimationClip clip, float length) {
-        // Unity computes a clip's length from its curves; the stand-in's clips carry it directly.
-        typeof(AnimationClip).GetProperty("length").SetValue(clip, length);
     }
 
     /// <summary>

@@ -15,21 +15,18 @@ public static class AnalyticsManager {
 
 	#region Levels
 	public static void LevelStart(Level level) {
-		if (CanSendLevel(level))
-			Garnedor.StartProgress(StageName(level.stage), LevelName(level));
+		Garnedor.StartProgress(StageName(level.stage), LevelName(level));
 	}
 
 	/// <summary>
 	/// Carries the seconds played before the character died.
 	/// </summary>
 	public static void LevelFail(Level level) {
-		if (CanSendLevel(level))
-			Garnedor.FailProgress(StageName(level.stage), LevelName(level), (int)GameManager.gameTimer);
+		Garnedor.FailProgress(StageName(level.stage), LevelName(level), (int)GameManager.gameTimer);
 	}
 
 	public static void LevelComplete(Level level, int badges) {
-		if (CanSendLevel(level))
-			Garnedor.CompleteProgress(StageName(level.stage), LevelName(level), badges);
+		Garnedor.CompleteProgress(StageName(level.stage), LevelName(level), badges);
 	}
 	#endregion
 
@@ -115,30 +112,14 @@ public static class AnalyticsManager {
 		return string.Format(levelFormat, level.id);
 	}
 
-	static bool CanSendLevel(Level level) {
-		if (level == null) {
-			Debug.LogWarning("[Analytics] No current level, progression event not sent.");
-			return false;
-		}
-		return HasGarnedor();
-	}
-
 	static void Design(string eventID) {
 		Logger.Info(eventID);
-		if (HasGarnedor())
-			Garnedor.Event(eventID);
+		Garnedor.Event(eventID);
 	}
 
 	static void Design(string eventID, float value) {
 		Logger.Info(eventID + " " + value);
-		if (HasGarnedor())
-			Garnedor.Event(eventID, value);
-	}
-
-	// Garnedor logs its own error when it can find or spawn no instance; the event is then dropped
-	// instead of throwing inside the game's code.
-	static bool HasGarnedor() {
-		return Garnedor.Instance != null;
+		Garnedor.Event(eventID, value);
 	}
 	#endregion
 }

@@ -27,26 +27,17 @@ public class AudioManager : MonoBehaviour {
 	}
 
 	public static void PlayButtonE() {
-		PlayButton(instance == null ? null : instance.buttonE);
+		instance.buttonSource.PlayOneShot(instance.buttonE);
 	}
 
 	public static void PlayButtonF() {
-		PlayButton(instance == null ? null : instance.buttonF);
-	}
-
-	static void PlayButton(AudioClip clip) {
-		if (clip == null || instance.buttonSource == null)
-			return;
-		instance.buttonSource.PlayOneShot(clip);
+		instance.buttonSource.PlayOneShot(instance.buttonF);
 	}
 
 	/// <summary>
 	/// Loops the clip on the ambience source; the clip already playing is left running.
 	/// </summary>
 	public static void PlayAmbience(AudioClip clip) {
-		if (instance == null || instance.ambienceSource == null)
-			return;
-
 		AudioSource source = instance.ambienceSource;
 		if (source.clip == clip && source.isPlaying)
 			return;
@@ -57,8 +48,6 @@ public class AudioManager : MonoBehaviour {
 	}
 
 	public static void StopAmbience() {
-		if (instance == null || instance.ambienceSource == null)
-			return;
 		instance.ambienceSource.Stop();
 	}
 
@@ -71,8 +60,6 @@ public class AudioManager : MonoBehaviour {
 	}
 
 	static void Fade(float target) {
-		if (instance == null || instance.ambienceSource == null)
-			return;
 		instance.fadeNumber++;
 		instance.StartCoroutine(instance.DoFade(target, instance.fadeNumber));
 	}
@@ -99,7 +86,7 @@ public class AudioManager : MonoBehaviour {
 
 	public static void RegisterGameplaySound(AudioSource sound) {
 		// Walls without an audio source pass null.
-		if (sound != null && !gameplaySounds.Contains(sound))
+		if (sound != null)
 			gameplaySounds.Add(sound);
 	}
 

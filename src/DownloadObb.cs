@@ -27,7 +27,6 @@ public static class DownloadObb {
 
 		if (ExpansionDownloader.GetMainOBBPath() == null) {
 			Debug.LogError("Expansion file download failed: " + ExpansionDownloader.Error);
-			Logger.Error("Expansion file download failed: " + ExpansionDownloader.Error);
 			yield break;
 		}
 

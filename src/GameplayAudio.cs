@@ -32,33 +32,26 @@ public class GameplayAudio : MonoBehaviour {
 
 	void Awake() {
 		instance = this;
-		if (source == null)
-			source = GetComponent<AudioSource>();
 	}
 
-	public static void PlayGameOver() { Play(a => a.gameOver); }
-	public static void PlayTilePlaced() { Play(a => a.tilePlaced); }
-	public static void PlayTileGrabbed() { Play(a => a.tileGrabbed); }
-	public static void PlayLevelWon() { Play(a => a.levelWon); }
-	public static void PlayTriggerPressed() { Play(a => a.triggerPressed); }
-	public static void PlayToggleTrigger() { Play(a => a.toggleTrigger); }
-	public static void PlayTriggerOnce() { Play(a => a.triggerOnce); }
-	public static void PlayStartSign() { Play(a => a.startSign); }
-	public static void PlayTimeCounter() { Play(a => a.timeCounter); }
+	public static void PlayGameOver() { Play(instance.gameOver); }
+	public static void PlayTilePlaced() { Play(instance.tilePlaced); }
+	public static void PlayTileGrabbed() { Play(instance.tileGrabbed); }
+	public static void PlayLevelWon() { Play(instance.levelWon); }
+	public static void PlayTriggerPressed() { Play(instance.triggerPressed); }
+	public static void PlayToggleTrigger() { Play(instance.toggleTrigger); }
+	public static void PlayTriggerOnce() { Play(instance.triggerOnce); }
+	public static void PlayStartSign() { Play(instance.startSign); }
+	public static void PlayTimeCounter() { Play(instance.timeCounter); }
 
 	/// <summary>
 	/// badgeNumber counts from 0, as HUDController's score screen passes it.
 	/// </summary>
 	public static void PlayBadge(int badgeNumber) {
-		Play(a => a.badges != null && badgeNumber >= 0 && badgeNumber < a.badges.Length ? a.badges[badgeNumber] : null);
+		Play(instance.badges[badgeNumber]);
 	}
 
-	// Scenes without gameplay audio (or a missing clip) play nothing.
-	static void Play(System.Func<GameplayAudio, AudioClip> pick) {
-		if (instance == null || instance.source == null)
-			return;
-		AudioClip clip = pick(instance);
-		if (clip != null)
-			instance.source.PlayOneShot(clip);
+	static void Play(AudioClip clip) {
+		instance.source.PlayOneShot(clip);
 	}
 }

@@ -10,52 +10,34 @@ public class Localization : MonoBehaviour {
 
 	private const string dataFile = "Localization";
 
-	// The current language's object; loaded on first use if Init has not run yet.
+	// The current language's object.
 	private static JSONNode current;
-	private static bool loaded;
 
 	public void Init() {
 		Load();
 	}
 
 	static void Load() {
-		loaded = true;
-		TextAsset asset = Resources.Load<TextAsset>(dataFile);
-		// Without the file every lookup reports its missing entry.
-		string json = asset != null ? asset.text : "{}";
-		if (asset == null)
-			Debug.LogError("[Developer] Localization data \"" + dataFile + "\" is missing from Resources.");
-
-		current = JSON.Parse(json)[DataManager.language.ToString()];
-		if (asset != null && current == null)
-			Debug.LogError("[Developer] Localization data has no " + DataManager.language + " text.");
-	}
-
-	static JSONNode Current {
-		get {
-			if (!loaded)
-				Load();
-			return current;
-		}
+		current = JSON.Parse(Resources.Load<TextAsset>(dataFile).text)[DataManager.language.ToString()];
 	}
 
 	public static string GetStageName(int id) {
-		return Read(Current["stages"][id.ToString()], "stages/" + id);
+		return Read(current["stages"][id.ToString()], "stages/" + id);
 	}
 
 	/// <summary>
 	/// category is "headings" or "misc".
 	/// </summary>
 	public static string GetValue(string category, string key) {
-		return Read(Current[category][key], category + "/" + key);
+		return Read(current[category][key], category + "/" + key);
 	}
 
 	public static string GetIntroDialogue(int panelIndex) {
-		return Read(Current["intro"][panelIndex], "intro/" + panelIndex);
+		return Read(current["intro"][panelIndex], "intro/" + panelIndex);
 	}
 
 	public static string GetOutroDialogue(int panelIndex) {
-		return Read(Current["outro"][panelIndex], "outro/" + panelIndex);
+		return Read(current["outro"][panelIndex], "outro/" + panelIndex);
 	}
 
 	/// <summary>
@@ -63,7 +45,7 @@ public class Localization : MonoBehaviour {
 	/// </summary>
 	public static string[] GetInstruction(int id) {
 		string type = ((InstructionType)id).ToString();
-		JSONNode instruction = Current["instructions"][type];
+		JSONNode instruction = current["instructions"][type];
 		return new string[] {
 			Read(instruction["title"], "instructions/" + type + "/title"),
 			Read(instruction["description"], "instructions/" + type + "/description")
@@ -78,8 +60,7 @@ public class Localization : MonoBehaviour {
 		DataManager.SetLanguage(newLanguage);
 		Load();
 
-		if (GameSettings.stages != null)
-			GameSettings.stages.ForEach(stage => stage.RefreshTitle());
+		GameSettings.stages.ForEach(stage => stage.RefreshTitle());
 
 		foreach (EnvironmentInfo environment in FindObjectsOfType<EnvironmentInfo>())
 			environment.RefreshText();
@@ -91,7 +72,6 @@ public class Localization : MonoBehaviour {
 	static string Read(JSONNode node, string path) {
 		if (node == null) {
 			Debug.LogWarning("[Localization] No " + DataManager.language + " text for " + path);
-			Logger.Warning("No " + DataManager.language + " text for " + path);
 			return path;
 		}
 		return node.Value;

@@ -5,7 +5,6 @@ using UnityEngine;
 
 namespace GameAnalyticsSDK {
     public enum GAProgressionStatus {
-        Undefined = 0,
         Start = 1,
         Complete = 2,
         Fail = 3,
@@ -51,10 +50,6 @@ namespace GameAnalyticsSDK {
         }
 
         private static void Progression(GAProgressionStatus status, int? score, params string[] parts) {
-            if (status == GAProgressionStatus.Undefined) {
-                Debug.LogWarning("GameAnalytics: progression event rejected, status is Undefined");
-                return;
-            }
             foreach (string p in parts) {
                 if (!ValidPart(p, maxProgressionPartLength)) {
                     Debug.LogWarning("GameAnalytics: progression event rejected, bad part \"" + p + "\" in " + string.Join(":", parts));

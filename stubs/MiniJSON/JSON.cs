@@ -1,9 +1,7 @@
 // Stand-in for the MiniJSON-style JSON encoder/decoder that GARESTTracker calls (its source is not
 // part of the project): the work is handed on to System.Text.Json. It is declared in SOLDARIA,
 // the tracker's namespace, so it does not shadow SimpleJSON.JSON for files that use SimpleJSON.
-using System;
 using System.Collections;
-using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Text.Json;
@@ -13,7 +11,6 @@ namespace SOLDARIA {
         // Objects become Hashtable, arrays ArrayList, numbers double, then string, bool or null.
         public static object JsonDecode(string json, ref bool success) {
             success = false;
-            if (json == null) return null;
             try {
                 using (JsonDocument doc = JsonDocument.Parse(json)) {
                     object result = Convert(doc.RootElement);
@@ -25,16 +22,11 @@ namespace SOLDARIA {
             }
         }
 
-        public static object JsonDecode(string json) {
-            bool success = false;
-            return JsonDecode(json, ref success);
-        }
-
-        // Returns null when a value cannot be written as JSON.
+        // The tracker's requests hold tables, lists, strings, ints and floats.
         public static string JsonEncode(object json) {
             using (MemoryStream stream = new MemoryStream()) {
                 using (Utf8JsonWriter writer = new Utf8JsonWriter(stream)) {
-                    if (!Write(writer, json)) return null;
+                    Write(writer, json);
                 }
                 return Encoding.UTF8.GetString(stream.ToArray());
             }
@@ -58,39 +50,27 @@ namespace SOLDARIA {
             }
         }
 
-        private static bool Write(Utf8JsonWriter w, object value) {
+        private static void Write(Utf8JsonWriter w, object value) {
             switch (value) {
-                case null: w.WriteNullValue(); return true;
-                case string s: w.WriteStringValue(s); return true;
-                case bool b: w.WriteBooleanValue(b); return true;
-                case char c: w.WriteStringValue(c.ToString()); return true;
-                case int i: w.WriteNumberValue(i); return true;
-                case long l: w.WriteNumberValue(l); return true;
-                case float f when !float.IsNaN(f) && !float.IsInfinity(f): w.WriteNumberValue(f); return true;
+                case null: w.WriteNullValue(); break;
+                case string s: w.WriteStringValue(s); break;
+                case int i: w.WriteNumberValue(i); break;
+                case float f: w.WriteNumberValue(f); break;
                 case IDictionary dict:
                     w.WriteStartObject();
                     foreach (DictionaryEntry entry in dict) {
-                        w.WritePropertyName(System.Convert.ToString(entry.Key, CultureInfo.InvariantCulture));
-                        if (!Write(w, entry.Value)) return false;
+                        w.WritePropertyName(entry.Key.ToString());
+                        Write(w, entry.Value);
                     }
                     w.WriteEndObject();
-                    return true;
+                    break;
                 case IEnumerable items:
                     w.WriteStartArray();
-                    foreach (object item in items) {
-                        if (!Write(w, item)) return false;
-                    }
+                    foreach (object item in items) Write(w, item);
                     w.WriteEndArray();
-                    return true;
+                    break;
+                default: w.WriteStringValue(value.ToString()); break;
             }
-            if (value is IConvertible && !(value is DateTime) && !(value is Enum)) {
-                double d = System.Convert.ToDouble(value, CultureInfo.InvariantCulture);
-                if (double.IsNaN(d) || double.IsInfinity(d)) return false;
-                w.WriteNumberValue(d);
-                return true;
-            }
-            w.WriteStringValue(System.Convert.ToString(value, CultureInfo.InvariantCulture));
-            return true;
         }
     }
 }

@@ -33,12 +33,8 @@ namespace UnityEngine {
         public static void Log(object message) => Write(Text(message));
         public static void LogWarning(object message) => Write("Warning: " + Text(message));
         public static void LogError(object message) => Write("Error: " + Text(message));
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogException(Exception exception) => Write("Error: " + exception);
         static string Text(object m) => m == null ? "Null" : m.ToString();
-        static void Write(string line) {
-            Console.Out.WriteLine(line);
-            UnityHost.Log(line);
-        }
+        static void Write(string line) => Console.Out.WriteLine(line);
     }
 }

@@ -10,15 +10,12 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine {
     internal static class Cloner {
-        internal const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         static readonly Assembly stubs = typeof(Object).Assembly;
         static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
 
-        internal static Object Clone(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot) {
+        // The game instantiates GameObjects and components (their whole GameObject is copied).
+        internal static Object Clone(Object original, (Vector3 pos, Quaternion rot)? pose) {
             if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
-            if (!(original is GameObject) && !(original is Component)) {
-                var copy = original.ShallowCopy(); copy.name = original.name + "(Clone)"; return copy;
-            }
             var src = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             var root = CopyTree(src, map);
@@ -30,11 +27,8 @@ namespace UnityEngine {
                     ApplySerializerDefaults(d);
                 }
             root.name = src.name + "(Clone)";
-            var t = root.transform;
-            Vector3 wp = src.transform.position; Quaternion wr = src.transform.rotation;
-            if (parent != null) t.SetParentRaw(parent);
-            if (pos.HasValue) { t.position = pos.Value; t.rotation = rot.Value; }
-            else if (parent == null || worldStays) { t.position = wp; t.rotation = wr; }
+            var (p, r) = pose ?? (src.transform.position, src.transform.rotation);
+            root.transform.position = p; root.transform.rotation = r;
             Engine.ActivateTree(root);
             return (Object)map[original];
         }
@@ -46,7 +40,6 @@ namespace UnityEngine {
             Transform st = s.transform, gt = g.transform;
             map[st] = gt;
             gt.localPosition = st.localPosition; gt.localRotation = st.localRotation; gt.localScale = st.localScale;
-            if (st is RectTransform sr && gt is RectTransform gr) { gr.sizeDelta = sr.sizeDelta; gr.anchorMin = sr.anchorMin; gr.anchorMax = sr.anchorMax; gr.pivot = sr.pivot; }
             foreach (var c in s.comps.Skip(1).Where(c => !c.dead)) {
                 var d = Engine.NewComponent(c.GetType(), g);
                 g.comps.Add(d); Engine.comps.Add(d);
@@ -61,7 +54,7 @@ namespace UnityEngine {
         static FieldInfo[] Fields(Type t) {
             if (fieldCache.TryGetValue(t, out var f)) return f;
             bool own = t.Assembly == stubs;
-            f = t.GetFields(All).Where(x => !typeof(Delegate).IsAssignableFrom(x.FieldType) || own)
+            f = t.GetFields(Engine.Declared).Where(x => !typeof(Delegate).IsAssignableFrom(x.FieldType) || own)
                 .Where(x => own || ((x.IsPublic || x.IsDefined(typeof(SerializeField), false)) && !x.IsDefined(typeof(NonSerializedAttribute), false) && !x.IsInitOnly && Serializable(x.FieldType)))
                 .ToArray();
             return fieldCache[t] = f;

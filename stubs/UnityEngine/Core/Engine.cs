@@ -16,17 +16,16 @@ namespace UnityEngine {
         internal static List<GameObject> gos = new List<GameObject>();
         internal static List<Component> comps = new List<Component>();
         internal static List<Component> pendingStart = new List<Component>(), deferred = new List<Component>();
-        internal static int defer, fixedSteps, handles;
-        internal static bool inEndOfFrame;
-        internal static List<(double due, Object obj)> destroyQueue = new List<(double, Object)>();
+        internal static int handles;
+        internal static bool defer, inEndOfFrame;
+        internal static List<Object> destroyQueue = new List<Object>();
         internal class Inv { public MonoBehaviour target; public string method; public double due; public float rate; }
         internal static List<Inv> invokes = new List<Inv>();
         internal static List<(string name, Action build)> scenes = new List<(string, Action)>();
         internal static Scene active;
         internal static readonly Scene DdolScene = new Scene("DontDestroyOnLoad", -1, -1);
-        internal static (int index, LoadSceneMode mode)? loadRequest;
+        internal static int? loadRequest;
         static GameObject holder;
-        internal static Scene CurrentScene => active;
 
         // Inactive, kept across scene loads: prefabs live under it so the loop never wakes them.
         internal static GameObject Holder() {
@@ -80,7 +79,7 @@ namespace UnityEngine {
         // ---- lifecycle ----
         internal static void Activate(Component c) {
             if (c is Transform) return;
-            if (defer > 0) { deferred.Add(c); return; }
+            if (defer) { deferred.Add(c); return; }
             if (c.dead || !c.go.activeInHierarchy) return;
             if (!c.awoken) { c.awoken = true; CallIfPresent(c, "Awake"); if (c.dead || !c.go.activeInHierarchy) return; }
             if ((!(c is Behaviour b) || b.on) && !c.enabledCalled) {
@@ -91,13 +90,13 @@ namespace UnityEngine {
         }
         internal static void Deactivate(Component c) { if (c.enabledCalled) { c.enabledCalled = false; CallIfPresent(c, "OnDisable"); } }
         internal static void ActivateTree(GameObject g) {
-            if (g.dead || !g.activeInHierarchy) return;
-            foreach (var c in g.comps.ToArray()) if (g.activeInHierarchy) Activate(c);
+            if (!g.activeInHierarchy) return;
+            foreach (var c in g.comps.ToArray()) Activate(c);
             foreach (var ch in g.transform.children.ToArray()) if (ch.gameObject.activeSelf) ActivateTree(ch.gameObject);
         }
         internal static void DeactivateTree(GameObject g, bool first) {
             if (!first && !g.activeSelf) return;
-            foreach (var c in g.comps.ToArray()) { Deactivate(c); if (c is MonoBehaviour mb) CoroutineRunner.Stop(mb, _ => true); }
+            foreach (var c in g.comps.ToArray()) { Deactivate(c); if (c is MonoBehaviour mb) CoroutineRunner.StopAll(mb); }
             foreach (var ch in g.transform.children.ToArray()) DeactivateTree(ch.gameObject, false);
         }
         internal static void FlushDeferred() { var l = deferred; deferred = new List<Component>(); foreach (var c in l) Activate(c); }
@@ -125,7 +124,7 @@ namespace UnityEngine {
         }
         static void Release(Component c) {
             c.destroying = true;
-            if (c is MonoBehaviour mb) { CoroutineRunner.Stop(mb, _ => true); invokes.RemoveAll(i => i.target == (object)mb); }
+            if (c is MonoBehaviour mb) { CoroutineRunner.StopAll(mb); invokes.RemoveAll(i => i.target == (object)mb); }
         }
 
         // ---- frame loop ----
@@ -137,7 +136,7 @@ namespace UnityEngine {
                 }
         }
         static void RunStarts() {
-            for (int guard = 0; pendingStart.Count > 0 && guard < 100; guard++) {
+            while (pendingStart.Count > 0) {
                 var l = pendingStart; pendingStart = new List<Component>();
                 foreach (var c in l)
                     if (!c.started && !c.dead && c.enabledCalled && c.go.activeInHierarchy) { c.started = true; CallIfPresent(c, "Start"); }
@@ -154,11 +153,9 @@ namespace UnityEngine {
             }
         }
         static void RunDestroys() {
-            for (int guard = 0; guard < 100; guard++) {
-                var due = destroyQueue.Where(d => d.due <= Time.timeD + Eps).ToList();
-                if (due.Count == 0) break;
-                destroyQueue.RemoveAll(d => d.due <= Time.timeD + Eps);
-                foreach (var d in due) DestroyNow(d.obj);
+            while (destroyQueue.Count > 0) {
+                var l = destroyQueue; destroyQueue = new List<Object>();
+                foreach (var o in l) DestroyNow(o);
             }
         }
 
@@ -166,11 +163,10 @@ namespace UnityEngine {
             Time.Advance(1.0 / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60));
             RunStarts();
             while (Time.fixedDeltaTime > 0 && Time.fixedD + Time.fixedDeltaTime <= Time.timeD + Eps) {
-                Time.fixedD += Time.fixedDeltaTime; fixedSteps++;
+                Time.fixedD += Time.fixedDeltaTime;
                 Time.inFixed = true;
                 CallAll("FixedUpdate");
                 Physics.Internal_FixedStep();
-                CoroutineRunner.Resume(CoroutineRunner.Kind.Fixed);
                 Time.inFixed = false;
             }
             Input.Internal_ProcessMouse();
@@ -185,68 +181,48 @@ namespace UnityEngine {
             CoroutineRunner.Resume(CoroutineRunner.Kind.EndOfFrame);
             inEndOfFrame = false;
             RunDestroys();
-            if (loadRequest is { } r) { loadRequest = null; LoadNow(r.index, r.mode); }
+            if (loadRequest is int r) { loadRequest = null; LoadNow(r); }
             Input.Internal_EndFrame();
             gos.RemoveAll(g => g.dead); comps.RemoveAll(c => c.dead); CoroutineRunner.all.RemoveAll(c => c.done);
         }
 
-        internal static int SceneIndex(string name) => scenes.FindIndex(s => s.name == name);
-        internal static void LoadNow(int index, LoadSceneMode mode) {
-            if (mode == LoadSceneMode.Single)
-                foreach (var g in gos.ToArray())
-                    if (!g.dead && g.transform.parent is null && g.scene0.handle != DdolScene.handle) DestroyNow(g);
+        internal static void LoadNow(int index) {
+            foreach (var g in gos.ToArray())
+                if (!g.dead && g.transform.parent is null && g.scene0.handle != DdolScene.handle) DestroyNow(g);
             active = new Scene(scenes[index].name, index, ++handles);
             Time.levelD = 0;
-            defer++;
-            try { scenes[index].build?.Invoke(); } catch (Exception e) { Debug.LogException(e); } finally { defer--; }
-            if (defer == 0) FlushDeferred();
-            SceneManager.Raise(active, mode);
+            defer = true;   // Awake/OnEnable once the whole scene is built
+            try { scenes[index].build?.Invoke(); } catch (Exception e) { Debug.LogException(e); } finally { defer = false; }
+            FlushDeferred();
+            SceneManager.Raise(active);
         }
 
         internal static void ResetAll() {
             foreach (var g in gos.ToArray()) if (!g.dead && g.transform.parent is null) DestroyNow(g);
             gos.Clear(); comps.Clear(); pendingStart.Clear(); deferred.Clear(); destroyQueue.Clear(); invokes.Clear(); scenes.Clear();
             CoroutineRunner.all.Clear();
-            defer = fixedSteps = handles = 0; inEndOfFrame = false; holder = null; loadRequest = null; active = default;
+            handles = 0; defer = inEndOfFrame = false; holder = null; loadRequest = null; active = default;
         }
     }
 
     // Host-side API for the player and the tests.
     public static class UnityHost {
-        public static string ResourcesRoot { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
         public static string PlayerPrefsPath { get => PlayerPrefs.path; set { PlayerPrefs.path = value; PlayerPrefs.Load(); } }
         public static RuntimePlatform Platform { get; set; } = RuntimePlatform.Android;
         public static SystemLanguage SystemLanguage { get; set; } = SystemLanguage.English;
         public static bool IsEditor { get; set; }
         public static bool QuitRequested { get; internal set; }
         public static List<string> GuiLines { get; } = new List<string>();
-        public static event Action<string> OnLog;
-        internal static void Log(string line) => OnLog?.Invoke(line);
 
         public static void RegisterScene(string name, Action build) => Engine.scenes.Add((name, build));
-        public static IReadOnlyList<string> SceneNames => Engine.scenes.Select(s => s.name).ToList();
         // Inactive holder for prefabs: build a prefab's objects under it (before adding components) so they never wake.
         public static Transform PrefabRoot => Engine.Holder().transform;
         public static void RegisterPrefab(string resourcesPath, GameObject prefab) {
             if (prefab.transform.parent == null) prefab.transform.SetParent(PrefabRoot, false);
             Resources.prefabs[Resources.Key(resourcesPath)] = prefab;
         }
-        // Builds a prefab with Awake/OnEnable held back, then registers it (so it never wakes).
-        public static GameObject RegisterPrefab(string resourcesPath, Func<GameObject> build) {
-            Engine.defer++;
-            GameObject p;
-            try { p = build(); } finally { Engine.defer--; }
-            RegisterPrefab(resourcesPath, p);
-            if (Engine.defer == 0) Engine.FlushDeferred();
-            return p;
-        }
 
-        public static void LoadFirstScene() => Engine.LoadNow(0, LoadSceneMode.Single);
-        public static void LoadScene(string name) {
-            int i = Engine.SceneIndex(name);
-            if (i < 0) throw new ArgumentException("Scene '" + name + "' is not registered.");
-            Engine.LoadNow(i, LoadSceneMode.Single);
-        }
+        public static void LoadFirstScene() => Engine.LoadNow(0);
         public static void RunFrame() => Engine.RunFrame();
         public static void RunFrames(int n) { for (int i = 0; i < n && !QuitRequested; i++) Engine.RunFrame(); }
         // Runs frames until the given seconds of simulated real time have passed (or the game quits).
@@ -258,9 +234,6 @@ namespace UnityEngine {
         // Every live GameObject (roots and children, creation order), prefabs left out.
         public static IEnumerable<GameObject> AllGameObjects() => Engine.gos.Where(g => !g.dead && !Engine.InHolder(g)).ToList();
 
-        // Writes PlayerPrefs, as Unity does when the application exits.
-        public static void Shutdown() => PlayerPrefs.Save();
-
         public static void Reset() {
             Engine.ResetAll();
             SceneManager.Clear();
@@ -269,8 +242,8 @@ namespace UnityEngine {
             Application.targetFrameRate = -1;
             Platform = RuntimePlatform.Android; SystemLanguage = SystemLanguage.English; IsEditor = false; QuitRequested = false;
             GuiLines.Clear();
-            OnLog = null;
             Input.Internal_Reset();
+            Random.Internal_Reset();
             AudioListener.Internal_Reset();
             PlayerPrefs.Load();
         }

@@ -13,22 +13,19 @@ namespace UnityEngine {
         bool active = true;
         string tagName = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
-        public GameObject(string name, params Type[] components) : this(name, components != null && components.Contains(typeof(RectTransform))) {
-            foreach (var t in components ?? Type.EmptyTypes) AddComponent(t);
+        public GameObject(string name, params Type[] components) : this(name, components.Contains(typeof(RectTransform))) {
+            foreach (var t in components) AddComponent(t);
         }
         internal GameObject(string name, bool rect) {
             this.name = name;
-            scene0 = Engine.CurrentScene;
+            scene0 = Engine.active;
             comps.Add(Engine.NewComponent(rect ? typeof(RectTransform) : typeof(Transform), this));
             Engine.comps.Add(comps[0]);
             Engine.gos.Add(this);
         }
 
         public Transform transform => (Transform)comps[0];
-        public GameObject gameObject => this;
-        public Scene scene { get => transform.root.gameObject.scene0; internal set => transform.root.gameObject.scene0 = value; }
         public string tag { get => tagName; set => tagName = value ?? "Untagged"; }
         public bool CompareTag(string t) => tagName == t;
         public int layer { get; set; }
@@ -50,13 +47,9 @@ namespace UnityEngine {
         public Component AddComponent(Type type) {
             if (dead) return null;
             if (type.IsAbstract || !typeof(Component).IsAssignableFrom(type)) { Debug.LogError("Cannot add component of type " + type.Name + " to " + name); return null; }
-            if (typeof(Transform).IsAssignableFrom(type)) {
-                if (type == typeof(RectTransform) && !(transform is RectTransform)) transform.ReplaceWithRect();
-                return transform;
-            }
+            if (typeof(Transform).IsAssignableFrom(type)) return transform;   // made by the constructor
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var rt in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (rt != null && GetComponent(rt) == null && !rt.IsAbstract) AddComponent(rt);
+                if (GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
             var c = Engine.NewComponent(type, this);
             comps.Add(c);
             Engine.comps.Add(c);
@@ -68,13 +61,10 @@ namespace UnityEngine {
         public T GetComponent<T>() { foreach (var c in comps) if (!c.dead && c is T t) return t; return default; }
         public Component GetComponent(Type type) => comps.FirstOrDefault(c => !c.dead && type.IsInstanceOfType(c));
         public T[] GetComponents<T>() => comps.Where(c => !c.dead).OfType<T>().ToArray();
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-        public T GetComponentInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
-        public T[] GetComponentsInChildren<T>(bool includeInactive) =>
+        public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
             Subtree().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).ToArray();
-        public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
-        public T GetComponentInParent<T>(bool includeInactive) {
+        public T GetComponentInParent<T>(bool includeInactive = false) {
             for (var t = transform; t != null; t = t.parent)
                 if (includeInactive || t.gameObject.activeInHierarchy) { var c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
             return default;
@@ -87,17 +77,11 @@ namespace UnityEngine {
         }
 
         // ---- messages (MonoBehaviours only, private and inherited methods included) ----
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) {
+        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
             if (!Deliver(methodName, value) && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-        public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, object parameter) => BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) {
+        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
             bool any = false;
             foreach (var g in Subtree().ToList()) if (!g.dead && g.activeInHierarchy) any |= g.Deliver(methodName, parameter);
             if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
@@ -111,18 +95,6 @@ namespace UnityEngine {
                     Engine.Invoke(mb, m, Engine.Args(m, value));
                 }
             return any;
-        }
-
-        public static GameObject Find(string name) {
-            if (string.IsNullOrEmpty(name)) return null;
-            var parts = name.TrimStart('/').Split(new[] { '/' }, 2);
-            foreach (var g in Engine.gos)
-                if (!g.dead && g.activeInHierarchy && g.name == parts[0] && (parts.Length == 1 || g.transform.parent == null)) {
-                    if (parts.Length == 1) return g;
-                    var t = g.transform.Find(parts[1]);
-                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                }
-            return null;
         }
     }
 }

@@ -6,6 +6,5 @@ namespace UnityEngine {
         static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
         // Throws on malformed text, as Unity's does.
         public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, options);
-        public static string ToJson(object obj) => JsonSerializer.Serialize(obj, obj.GetType(), options);
     }
 }

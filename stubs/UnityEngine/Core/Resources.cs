@@ -1,20 +1,15 @@
 // Stand-in for UnityEngine.Resources and its asset types TextAsset, Texture, Texture2D, Sprite (Unity
-// does not run here): text and PNG files are read from UnityHost.ResourcesRoot; prefabs are the
+// does not run here): text and PNG files are read from the output's Resources folder; prefabs are the
 // GameObjects the host registered under a path. Missing assets give null, as in Unity.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
 
 namespace UnityEngine {
     public class TextAsset : Object {
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { bytes = Encoding.UTF8.GetBytes(text ?? ""); }
-        internal TextAsset(byte[] data) { bytes = data; }
-        public byte[] bytes { get; }
-        public string text => new UTF8Encoding(false).GetString(bytes).TrimStart('\uFEFF');
-        public override string ToString() => text;
+        internal TextAsset(string text) { this.text = text; }
+        public string text { get; }
     }
 
     public class Texture : Object {
@@ -30,32 +25,31 @@ namespace UnityEngine {
         public Rect rect { get; private set; }
         public Vector2 pivot { get; private set; }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-            new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture?.name ?? "" };
+            new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture.name };
     }
 
     public static class Resources {
         internal static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
         static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
+        static readonly string root = Path.Combine(AppContext.BaseDirectory, "Resources");
         static readonly string[] textExt = { ".txt", ".json", ".bytes", ".xml", ".csv", ".html", ".htm", ".yaml", ".md" };
         internal static string Key(string path) => path.Replace('\\', '/').Trim('/').ToLowerInvariant();
 
-        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-        public static Object Load(string path) => Load(path, typeof(Object));
-        public static Object Load(string path, Type type) {
+        // The game loads GameObject (registered prefabs), TextAsset and Sprite.
+        public static T Load<T>(string path) where T : Object {
             string key = Key(path);
-            if ((type == typeof(Object) || typeof(GameObject).IsAssignableFrom(type)) && prefabs.TryGetValue(key, out var p) && p != null) return p;
-            if (typeof(Component).IsAssignableFrom(type)) return prefabs.TryGetValue(key, out var pc) && pc != null ? pc.GetComponent(type) : null;
-            string ck = type.Name + ":" + key;
-            if (cache.TryGetValue(ck, out var hit) && hit != null) return hit;
+            if (typeof(T) == typeof(GameObject)) return prefabs.TryGetValue(key, out var p) && p != null ? p as T : null;
+            string ck = typeof(T).Name + ":" + key;
+            if (cache.TryGetValue(ck, out var hit) && hit != null) return (T)hit;
             Object asset = null;
-            if (type.IsAssignableFrom(typeof(TextAsset)) && Locate(path, textExt) is string tf)
-                asset = new TextAsset(File.ReadAllBytes(tf)) { name = Path.GetFileNameWithoutExtension(tf) };
-            else if ((type.IsAssignableFrom(typeof(Sprite)) || type.IsAssignableFrom(typeof(Texture2D))) && Locate(path, new[] { ".png" }) is string pf) {
+            if (typeof(T) == typeof(TextAsset) && Locate(path, textExt) is string tf)
+                asset = new TextAsset(File.ReadAllText(tf)) { name = Path.GetFileNameWithoutExtension(tf) };
+            else if (typeof(T) == typeof(Sprite) && Locate(path, new[] { ".png" }) is string pf) {
                 var tex = ReadPng(pf);
-                asset = type.IsAssignableFrom(typeof(Sprite)) ? Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f)) : tex;
+                asset = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
             }
             if (asset != null) cache[ck] = asset;
-            return asset;
+            return asset as T;
         }
 
         static Texture2D ReadPng(string file) {
@@ -69,7 +63,7 @@ namespace UnityEngine {
 
         // Finds root/path.ext; each path part is matched without regard to case, as Unity's lookup is.
         static string Locate(string path, string[] exts) {
-            string dir = UnityHost.ResourcesRoot;
+            string dir = root;
             var parts = path.Replace('\\', '/').Trim('/').Split('/');
             for (int i = 0; i < parts.Length - 1; i++) {
                 if (!Directory.Exists(dir)) return null;

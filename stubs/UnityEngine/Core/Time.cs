@@ -10,10 +10,8 @@ namespace UnityEngine {
         public static float time => (float)(inFixed ? fixedD : timeD);
         public static float deltaTime => inFixed ? fixedDeltaTime : dt;
         public static float unscaledDeltaTime => udt;
-        public static float unscaledTime => (float)realD;
         public static float realtimeSinceStartup => (float)realD;
         public static float timeSinceLevelLoad => (float)levelD;
-        public static float fixedTime => (float)fixedD;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; private set; }
         public static float timeScale { get => scale; set => scale = value < 0 ? 0 : value; }

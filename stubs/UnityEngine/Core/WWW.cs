@@ -9,14 +9,13 @@ using System.Text;
 using System.Threading.Tasks;
 
 namespace UnityEngine {
-    public class WWW : CustomYieldInstruction, IDisposable {
+    public class WWW : CustomYieldInstruction {
         static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         volatile bool finished;
         byte[] data = new byte[0];
         string err;
 
         public WWW(string url) : this(url, null, null) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers) {
             this.url = url;
             if (string.IsNullOrEmpty(url)) { err = "Malformed URL"; finished = true; }
@@ -48,11 +47,8 @@ namespace UnityEngine {
 
         public string url { get; }
         public bool isDone => finished;
-        public float progress => finished ? 1f : 0f;
         public string error => finished ? err : null;
-        public byte[] bytes => finished ? data : new byte[0];
         public string text => finished ? new UTF8Encoding(false).GetString(data).TrimStart('\uFEFF') : "";
         public override bool keepWaiting => !finished;
-        public void Dispose() { }
     }
 }

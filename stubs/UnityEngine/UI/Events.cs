@@ -7,7 +7,6 @@ namespace UnityEngine.Events {
     public class UnityEvent {
         readonly List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) { calls.Add(call); }
-        public void RemoveListener(UnityAction call) { calls.Remove(call); }
         public void RemoveAllListeners() { calls.Clear(); }
         // A listener may add or remove listeners while being called: the call list is taken first.
         public void Invoke() { foreach (var c in calls.ToArray()) c(); }

@@ -4,7 +4,6 @@ namespace UnityEngine {
     public static class Screen {
         public static int width { get; private set; } = 1280;
         public static int height { get; private set; } = 720;
-        public static float dpi { get; set; } = 96f;
         public static void HostSetSize(int w, int h) { width = w; height = h; }
     }
 
@@ -14,14 +13,8 @@ namespace UnityEngine {
         public float orthographicSize = 5f;
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
-        public float depth;
         public int cullingMask = -1;
-        public Color backgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
-        float fixedAspect = -1f;
-        // Width over height; follows the screen unless set.
-        public float aspect { get => fixedAspect > 0 ? fixedAspect : (float)Screen.width / Screen.height; set => fixedAspect = value; }
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
+        static float Aspect => (float)Screen.width / Screen.height;
 
         // The first enabled camera on an active object tagged "MainCamera".
         public static Camera main {
@@ -35,20 +28,20 @@ namespace UnityEngine {
         public Vector3 WorldToViewportPoint(Vector3 p) {
             Vector3 l = Quaternion.Inverse(transform.rotation) * (p - transform.position);
             float h = 2f * orthographicSize;
-            return new Vector3(l.x / (h * aspect) + 0.5f, l.y / h + 0.5f, l.z);
+            return new Vector3(l.x / (h * Aspect) + 0.5f, l.y / h + 0.5f, l.z);
         }
         public Vector3 ViewportToWorldPoint(Vector3 v) {
             float h = 2f * orthographicSize;
-            Vector3 l = new Vector3((v.x - 0.5f) * h * aspect, (v.y - 0.5f) * h, v.z);
+            Vector3 l = new Vector3((v.x - 0.5f) * h * Aspect, (v.y - 0.5f) * h, v.z);
             return transform.position + transform.rotation * l;
         }
-        public Vector3 ViewportToScreenPoint(Vector3 v) => new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
-        public Vector3 ScreenToViewportPoint(Vector3 s) => new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z);
+        public Vector3 ViewportToScreenPoint(Vector3 v) => new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
+        public Vector3 ScreenToViewportPoint(Vector3 s) => new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
         public Vector3 WorldToScreenPoint(Vector3 p) => ViewportToScreenPoint(WorldToViewportPoint(p));
-        public Vector3 ScreenToWorldPoint(Vector3 s) => ViewportToWorldPoint(ScreenToViewportPoint(s));
         // Rays start on the near plane and run along the camera's forward.
-        public Ray ViewportPointToRay(Vector3 v) =>
-            new Ray(ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane)), transform.rotation * Vector3.forward);
-        public Ray ScreenPointToRay(Vector3 s) => ViewportPointToRay(ScreenToViewportPoint(s));
+        public Ray ScreenPointToRay(Vector3 s) {
+            Vector3 v = ScreenToViewportPoint(s);
+            return new Ray(ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane)), transform.rotation * Vector3.forward);
+        }
     }
 }

@@ -1,17 +1,11 @@
-// Stand-in for UnityEngine's Input, KeyCode, Touch and TouchPhase (Unity does not run here): input state set
+// Stand-in for UnityEngine's Input, KeyCode and Touch (Unity does not run here): input state set
 // by the host each frame; Down/Up come from the change since the last frame; Unity's OnMouse* messages.
 using System.Collections.Generic;
 
 namespace UnityEngine {
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
     public struct Touch {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
-        public TouchPhase phase { get; set; }
     }
 
     public enum KeyCode {
@@ -26,8 +20,7 @@ namespace UnityEngine {
         UpArrow = 273, DownArrow, RightArrow, LeftArrow, Insert, Home, End, PageUp, PageDown,
         F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
         Numlock = 300, CapsLock, ScrollLock, RightShift, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
-        Menu = 319,
-        Mouse0 = 323, Mouse1, Mouse2, Mouse3, Mouse4, Mouse5, Mouse6
+        Menu = 319
     }
 
     public static class Input {
@@ -39,26 +32,15 @@ namespace UnityEngine {
         static GameObject mouseTarget;  // the object OnMouseDown went to, while the button is held
 
         public static Vector3 mousePosition => mouse;
-        public static bool mousePresent => true;
-        public static bool multiTouchEnabled { get; set; } = true;
         public static Vector3 acceleration { get; private set; }
         public static int touchCount => touchList.Length;
-        public static Touch[] touches => (Touch[])touchList.Clone();
         public static Touch GetTouch(int index) => touchList[index];
 
-        static bool Btn(bool[] a, int b) => b >= 0 && b < a.Length && a[b];
-        public static bool GetMouseButton(int button) => Btn(buttons, button);
-        public static bool GetMouseButtonDown(int button) => Btn(buttons, button) && !Btn(prevButtons, button);
-        public static bool GetMouseButtonUp(int button) => !Btn(buttons, button) && Btn(prevButtons, button);
-        // Mouse0..2 as keys follow the buttons.
-        static bool Key(KeyCode k, bool prev) =>
-            k >= KeyCode.Mouse0 && k <= KeyCode.Mouse2 ? Btn(prev ? prevButtons : buttons, k - KeyCode.Mouse0) : (prev ? prevKeys : keys).Contains(k);
-        public static bool GetKey(KeyCode key) => Key(key, false);
-        public static bool GetKeyDown(KeyCode key) => Key(key, false) && !Key(key, true);
-        public static bool GetKeyUp(KeyCode key) => !Key(key, false) && Key(key, true);
+        public static bool GetMouseButton(int button) => buttons[button];
+        public static bool GetMouseButtonDown(int button) => buttons[button] && !prevButtons[button];
+        public static bool GetKeyUp(KeyCode key) => !keys.Contains(key) && prevKeys.Contains(key);
         // Axes hold what the host set for this frame ("Mouse ScrollWheel", ...), 0 otherwise.
         public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0f;
-        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
 
         // Host side (player and tests). Position, buttons, keys, touches and acceleration stay as set;
         // axes last one frame.
@@ -66,7 +48,7 @@ namespace UnityEngine {
         public static void HostSetMouseButton(int button, bool down) { buttons[button] = down; }
         public static void HostSetKey(KeyCode key, bool down) { if (down) keys.Add(key); else keys.Remove(key); }
         public static void HostSetAxis(string axisName, float value) { axes[axisName] = value; }
-        public static void HostSetTouches(params Touch[] touches) { touchList = touches != null ? (Touch[])touches.Clone() : new Touch[0]; }
+        public static void HostSetTouches(params Touch[] touches) { touchList = (Touch[])touches.Clone(); }
         public static void HostSetAcceleration(Vector3 value) { acceleration = value; }
 
         public static void Internal_Reset() {
@@ -89,7 +71,7 @@ namespace UnityEngine {
                 }
             } else if (GetMouseButton(0)) {
                 if (mouseTarget != null) mouseTarget.SendMessage("OnMouseDrag", null, SendMessageOptions.DontRequireReceiver);
-            } else if (GetMouseButtonUp(0)) {
+            } else if (prevButtons[0]) {   // released this frame
                 if (mouseTarget != null) mouseTarget.SendMessage("OnMouseUp", null, SendMessageOptions.DontRequireReceiver);
                 mouseTarget = null;
             }

@@ -3,19 +3,12 @@
 using System.Collections.Generic;
 
 namespace UnityEngine {
-    public class Collider : Component {
+    public abstract class Collider : Component {
         public bool enabled = true;
         public bool isTrigger;
-        // World-space axis-aligned box; a bare Collider is a point at its transform.
-        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
-        public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
+        // World-space axis-aligned box.
+        public abstract Bounds bounds { get; }
         internal bool Live => this != null && enabled && gameObject.activeInHierarchy;
-        public bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) {
-            hit = default;
-            if (!Live || !bounds.IntersectRay(ray, out float d, out Vector3 n) || d > maxDistance) return false;
-            hit = new RaycastHit { hitCollider = this, distance = d, point = ray.GetPoint(d), normal = n };
-            return true;
-        }
     }
 
     public class BoxCollider : Collider {
@@ -24,12 +17,12 @@ namespace UnityEngine {
         // The axis-aligned box around the transformed (moved, rotated, scaled) box.
         public override Bounds bounds {
             get {
-                Transform t = transform;
-                Vector3 h = size * 0.5f;
-                Bounds b = new Bounds(t.TransformPoint(center - h), Vector3.zero);
-                for (int i = 1; i < 8; i++)
-                    b.Encapsulate(t.TransformPoint(center + new Vector3((i & 1) != 0 ? h.x : -h.x, (i & 2) != 0 ? h.y : -h.y, (i & 4) != 0 ? h.z : -h.z)));
-                return b;
+                Vector3 h = size * 0.5f, lo = transform.TransformPoint(center - h), hi = lo;
+                for (int i = 1; i < 8; i++) {
+                    Vector3 p = transform.TransformPoint(center + new Vector3((i & 1) != 0 ? h.x : -h.x, (i & 2) != 0 ? h.y : -h.y, (i & 4) != 0 ? h.z : -h.z));
+                    lo = Vector3.Min(lo, p); hi = Vector3.Max(hi, p);
+                }
+                return new Bounds((lo + hi) * 0.5f, hi - lo);
             }
         }
     }
@@ -38,41 +31,22 @@ namespace UnityEngine {
     public class Rigidbody : Component {
         public bool isKinematic;
         public bool useGravity = true;
-        public float mass = 1f;
-        public Vector3 velocity;
     }
 
     public static class Physics {
-        public const int IgnoreRaycastLayer = 1 << 2;
-        public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = -1;
-        public static bool queriesHitTriggers = true;
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers);
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
-            Raycast(new Ray(origin, direction), out _, maxDistance, layerMask);
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
-            Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
+        public const int DefaultRaycastLayers = ~(1 << 2);   // all but "Ignore Raycast"
 
         // Nearest hit among live colliders in the mask; a collider holding the ray's origin is not hit.
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) {
-            RaycastHit[] all = RaycastAll(ray, maxDistance, layerMask);
-            hitInfo = all.Length > 0 ? all[0] : default;
-            return all.Length > 0;
-        }
-
-        // Every hit, nearest first.
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) {
-            var hits = new List<RaycastHit>();
-            if (ray.direction == Vector3.zero) return hits.ToArray();
+            hitInfo = default;
             foreach (Collider c in Object.AllActive<Collider>()) {
-                if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0 || (c.isTrigger && !queriesHitTriggers)) continue;
-                if (c.bounds.Contains(ray.origin)) continue;
-                if (c.Raycast(ray, out RaycastHit h, maxDistance)) hits.Add(h);
+                if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+                Bounds b = c.bounds;
+                if (b.Contains(ray.origin) || !b.IntersectRay(ray, out float d) || d > maxDistance) continue;
+                if (hitInfo.hitCollider == null || d < hitInfo.distance)
+                    hitInfo = new RaycastHit { hitCollider = c, distance = d, point = ray.GetPoint(d) };
             }
-            hits.Sort((a, b) => a.distance.CompareTo(b.distance));
-            return hits.ToArray();
+            return hitInfo.hitCollider != null;
         }
 
         // Pairs (trigger, other) whose world boxes overlapped at the last fixed step.
@@ -83,7 +57,7 @@ namespace UnityEngine {
             foreach (Collider c in Object.AllActive<Collider>()) if (c.enabled) cols.Add(c);
             var boxes = new Bounds[cols.Count];
             var bodies = new bool[cols.Count];
-            for (int i = 0; i < cols.Count; i++) { boxes[i] = cols[i].bounds; bodies[i] = cols[i].attachedRigidbody != null; }
+            for (int i = 0; i < cols.Count; i++) { boxes[i] = cols[i].bounds; bodies[i] = cols[i].GetComponentInParent<Rigidbody>() != null; }
 
             var now = new HashSet<(Collider, Collider)>();
             var entered = new List<(Collider, Collider)>();

@@ -1,10 +1,9 @@
 // Stand-in for UnityEngine's Quaternion (Unity does not run here): rotations with Unity's conventions
 // (Euler order: z, then x, then y; angles in degrees).
 using System;
-using System.Globalization;
 
 namespace UnityEngine {
-    public struct Quaternion : IEquatable<Quaternion> {
+    public struct Quaternion {
         public float x, y, z, w;
         public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
@@ -32,7 +31,6 @@ namespace UnityEngine {
                 else { ey = Math.Atan2(-m20, m00); ez = 0; }
                 return new Vector3(Wrap(ex), Wrap(ey), Wrap(ez));
             }
-            set { this = Euler(value); }
         }
         static float Wrap(double rad) {
             float a = (float)(rad * (180 / Math.PI)) % 360f;
@@ -46,7 +44,7 @@ namespace UnityEngine {
             if (f == Vector3.zero) { Debug.Log("Look rotation viewing vector is zero"); return identity; }
             Vector3 r = Vector3.Cross(upwards, f);
             if (r.sqrMagnitude < 1e-10f) return FromToRotation(Vector3.forward, f);
-            r.Normalize();
+            r = r.normalized;
             return FromBasis(r, Vector3.Cross(f, r), f);
         }
 
@@ -62,7 +60,7 @@ namespace UnityEngine {
             return Normalize(q);
         }
 
-        public static Quaternion FromToRotation(Vector3 from, Vector3 to) {
+        static Quaternion FromToRotation(Vector3 from, Vector3 to) {
             Vector3 axis = Vector3.Cross(from, to);
             if (axis.sqrMagnitude < 1e-12f) {
                 if (Vector3.Dot(from, to) >= 0) return identity;
@@ -75,16 +73,10 @@ namespace UnityEngine {
             float n = Dot(q, q);
             return n < 1e-12f ? identity : new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
         }
-        public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-        public static Quaternion Normalize(Quaternion q) {
+        static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
+        static Quaternion Normalize(Quaternion q) {
             float m = MathF.Sqrt(Dot(q, q));
             return m < Mathf.Epsilon ? identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
-        }
-        public Quaternion normalized => Normalize(this);
-
-        public static float Angle(Quaternion a, Quaternion b) {
-            float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
-            return d > 0.999999f ? 0f : MathF.Acos(d) * 2f * Mathf.Rad2Deg;
         }
 
         public static Quaternion operator *(Quaternion l, Quaternion r) => new Quaternion(
@@ -98,12 +90,5 @@ namespace UnityEngine {
             Vector3 t = 2f * Vector3.Cross(u, v);
             return v + q.w * t + Vector3.Cross(u, t);
         }
-
-        public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 0.999999f;
-        public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
-        public bool Equals(Quaternion o) => x.Equals(o.x) && y.Equals(o.y) && z.Equals(o.z) && w.Equals(o.w);
-        public override bool Equals(object o) => o is Quaternion q && Equals(q);
-        public override int GetHashCode() => HashCode.Combine(x, y, z, w);
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
     }
 }
