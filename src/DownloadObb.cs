@@ -26,7 +26,9 @@ public static class DownloadObb {
 			yield return null;
 
 		if (ExpansionDownloader.GetMainOBBPath() == null) {
-			Debug.LogError("Expansion file download failed: " + ExpansionDownloader.Error);
+			string error = "Expansion file download failed: " + ExpansionDownloader.Error;
+			Debug.LogError(error);
+			Logger.Error(error);
 			yield break;
 		}
 

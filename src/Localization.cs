@@ -71,7 +71,9 @@ public class Localization : MonoBehaviour {
 	// A missing entry is reported and shown as its path, so the gap is visible on screen.
 	static string Read(JSONNode node, string path) {
 		if (node == null) {
-			Debug.LogWarning("[Localization] No " + DataManager.language + " text for " + path);
+			string warning = "No " + DataManager.language + " text for " + path;
+			Debug.LogWarning("[Localization] " + warning);
+			Logger.Warning(warning);
 			return path;
 		}
 		return node.Value;

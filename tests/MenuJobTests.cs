@@ -220,6 +220,11 @@ public class MenuJobTests {
         string shown = Game.Show();
         Assert.Contains("[window] Debug Console", shown);
         Assert.Contains("[Info] Settings:Open", shown);
+        Logger.Warning("no text");                                   // warnings and errors are marked by colour
+        Logger.Error("download failed");
+        shown = Game.Do("wait 0.1", "show");
+        Assert.Contains("[yellow] [Warning] no text", shown);
+        Assert.Contains("[red] [Error]download failed", shown);
         Game.Do("key D");
         Assert.DoesNotContain("Debug Console", Game.Show());
         // On a phone the key does nothing.
