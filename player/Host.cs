@@ -229,6 +229,10 @@ public static class PlayerHost {
         var go = FindActive(name);
         if (go == null) return;
         var button = go.GetComponent<Button>();
+        if (button != null && Covered(go)) {
+            Console.WriteLine("\"" + name + "\" is covered");
+            return;
+        }
         if (button != null) {
             // A button that is settling (disabled for a moment, e.g. while a page scrolls) is
             // clicked once it is usable again, as a user would wait for it.
@@ -245,23 +249,27 @@ public static class PlayerHost {
         Input.HostSetMouseButton(0, false);
     }
 
+    /// <summary>Under a full-screen panel that is shown and was made after it (drawn above it).</summary>
+    static bool Covered(GameObject go) =>
+        UnityHost.AllGameObjects().SkipWhile(g => g != go).Any(g => g.activeInHierarchy && g.GetComponent<FullScreenPanel>() != null);
+
     static void Drag(string name, string target) {
         var from = FindActive(name);
         var to = FindActive(target);
         if (from == null || to == null) return;
         Vector3 a = ScreenPoint(from);
-        Vector3 b = ScreenPoint(to);
         Input.HostSetMousePosition(a);
         Input.HostSetMouseButton(0, true);
         UnityHost.RunFrame();
         for (int i = 1; i <= DragFrames; i++) {
-            Input.HostSetMousePosition(Vector3.Lerp(a, b, (float)i / DragFrames));
+            // The camera may follow the dragged object: the target's screen point is taken anew each frame.
+            Input.HostSetMousePosition(Vector3.Lerp(a, ScreenPoint(to), (float)i / DragFrames));
             UnityHost.RunFrame();
         }
         Input.HostSetMouseButton(0, false);
     }
 
-    /// <summary>The screen point of a world object: its collider's centre, else its position.</summary>
+    /// <summary>The screen point of a world object: its collider's centre, a tile's face, else its position.</summary>
     public static Vector3 ScreenPoint(GameObject go) {
         Camera cam = Camera.main;
         if (cam == null) {
@@ -270,6 +278,7 @@ public static class PlayerHost {
         }
         var col = go.GetComponent<Collider>();
         Vector3 world = col != null ? col.bounds.center : go.transform.position;
+        if (col == null && go.GetComponent<Tile>() != null) world.z -= go.transform.lossyScale.z / 2;   // the side the camera sees
         Vector3 p = cam.WorldToScreenPoint(world);
         p.z = 0;
         return p;
@@ -323,7 +332,7 @@ public static class PlayerHost {
         }
         sb.AppendLine("Images: " + string.Join(", ", images));
         var buttons = shown.Select(go => go.GetComponent<Button>())
-            .Where(b => b != null).Select(b => b.enabled && b.interactable ? b.name : b.name + " (disabled)");
+            .Where(b => b != null && !Covered(b.gameObject)).Select(b => b.enabled && b.interactable ? b.name : b.name + " (disabled)");
         sb.AppendLine("Buttons: " + string.Join(", ", buttons));
         var audio = AudioManager.instance;
         if (audio != null && audio.ambienceSource != null) {

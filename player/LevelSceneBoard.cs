@@ -32,8 +32,10 @@ static class Board {
         moveBase = Make("Move Floor Base", prefabs);
         moveBase.AddComponent<MoveFloorBase>();
         moveBase.AddComponent<MeshRenderer>();
-        // The tile set Tile.RebuildContent looks a content's scale up in, by name.
-        tileSetPrefabs = new[] { Make("Floor", prefabs), Make("Drag Tile", prefabs), moveBase };
+        // The tile set Tile.RebuildContent looks a content's scale up in, by name: every content the board holds.
+        tileSetPrefabs = new[] { "Floor", "Drag Tile", "Move Floor Base", "Start Winston", "Start Dudley", "Grill Trap",
+            "Click Trigger", "Step Trigger", "Toggle Trigger", "Teleporter A", "Teleporter B", "Bridge", "Blank Tile", "End Tile" }
+            .Select(n => n == moveBase.name ? moveBase : Make(n, prefabs)).ToArray();
     }
 
     public static Grid Build() {
@@ -201,16 +203,15 @@ static class Board {
     }
 
     static void StepTrigger(int r, int c, GameObject teleporter, Wall wall) {
-        // The wall comes last: colour coding stops at the first target without a ColourCoder.
         TriggerContent(r, c, "Step Trigger", Color.green, true, TriggerManager.TriggerType.OnTriggerEnter, true,
-            (teleporter, "Enable"), (wall.gameObject, "ToggleUpDownState"));
+            (wall.gameObject, "ToggleUpDownState"), (teleporter, "Enable"));
     }
 
     static void ToggleTrigger(int r, int c, BridgeTile bridge, Wall wall, TriggerManager required) {
         var manager = TriggerContent(r, c, "Toggle Trigger", Color.blue, true, TriggerManager.TriggerType.OnTriggerExit, false,
-            (bridge.gameObject, "ToggleState"), (wall.gameObject, "MoveUp"));
+            (wall.gameObject, "MoveUp"), (bridge.gameObject, "ToggleState"));
         // The bridge answers only once the click trigger has fired too; its marks count both.
-        manager.GetComponents<Trigger>()[0].requiredTriggers = new[] { required };
+        manager.GetComponents<Trigger>()[1].requiredTriggers = new[] { required };
     }
 
     static TeleporterTile Teleporter(int r, int c, string name) {
@@ -310,6 +311,8 @@ static class BoardReport {
             sb.AppendLine("Wall on " + wall.GetComponentInParent<Tile>().name + (slot != null ? ", slot " + slot.slot : "")
                 + (wall.GetComponent<Collider>().enabled ? ", up" : ", down"));
         }
+        sb.AppendLine("Colours: " + string.Join(", ", Object.FindObjectsOfType<ColourCoder>().Select(c => TileName(c) + " " + ColourName(c.lastColour)))
+            + "; marks: " + string.Join(", ", Object.FindObjectsOfType<MarkRequiredTriggers>().Select(Marks)));
         var cam = Camera.main;
         if (cam != null) {
             Vector3 f = cam.transform.rotation * Vector3.forward;
@@ -332,6 +335,22 @@ static class BoardReport {
         return sb.ToString();
     }
 
+    static string TileName(Component c) => c.GetComponentInParent<Tile>().name;
+
+    static string ColourName(Color c) =>
+        c == Color.red ? "red" : c == Color.green ? "green" : c == Color.blue ? "blue" : c == Color.white ? "white" : c.ToString();
+
+    /// <summary>The indicators lit in the target's colour, out of the maximum.</summary>
+    static string Marks(MarkRequiredTriggers m) {
+        var colour = m.GetComponent<ColourCoder>().lastColour;
+        int lit = 0;
+        for (int i = 0; i < m.indicators.childCount; i++) {
+            var mark = m.indicators.GetChild(i);
+            if (mark.gameObject.activeSelf && mark.GetComponent<Renderer>().material.color == colour) lit++;
+        }
+        return TileName(m) + " " + lit + "/" + m.numTriggers;
+    }
+
     static string NearestTile(Grid g, Vector3 p) {
         int c = Mathf.RoundToInt(p.x / g.tileUnitSize), r = Mathf.RoundToInt(p.y / g.tileUnitSize);
         return string.Format("Row {0} Column {1}", r + 1, c + 1);
@@ -341,7 +360,7 @@ static class BoardReport {
         var drag = tile.GetComponentInChildren<DragTile>();
         if (drag != null) return "Dr";
         var content = tile.content;
-        if (content == null) return "..";
+        if (content == null) return tile.GetComponentInChildren<MoveFloorBase>() != null ? "__" : "..";   // a slot the drag tile left
         if (content.GetComponent<StartTile>()) return "St";
         if (content.GetComponent<MoveFloorBase>()) return "__";
         var trap = content.GetComponent<TrapTile>();

@@ -38,7 +38,7 @@ static class HudBuilder {
         hud.pauseButton = MakeButton("PauseGame", hud.hudScreen.transform, () => GM.PauseGame()).gameObject;
         Add<FastForward>("FastForward", hud.hudScreen.transform);
 
-        hud.pauseScreen = Make("PauseScreen", t, false);
+        hud.pauseScreen = FullScreen(Make("PauseScreen", t, false));
         var p = hud.pauseScreen.transform;
         MenuScenes.Localized("PausedHeading", p, "headings", "paused");
         MakeButton("ResumeGame", p, () => GM.ResumeGame());
@@ -46,9 +46,9 @@ static class HudBuilder {
         MakeButton("LeaveGamePause", p, () => GM.LeaveGame());
         MakeButton("ShowInstructionsFromButton", p, hud.ShowInstructionsFromButton);
 
-        hud.instructions = AddInstructions(Make("InstructionsScreen", t, false));
+        hud.instructions = AddInstructions(FullScreen(Make("InstructionsScreen", t, false)));
 
-        hud.gameOverScreen = Make("GameOverScreen", t, false);
+        hud.gameOverScreen = FullScreen(Make("GameOverScreen", t, false));
         var over = hud.gameOverScreen.AddComponent<GameOverSign>();
         over.background = MakeImage("GameOverStageArt", hud.gameOverScreen.transform);
         over.character = MakeImage("GameOverCharacter", hud.gameOverScreen.transform);
@@ -64,7 +64,7 @@ static class HudBuilder {
     }
 
     static void BuildComplete(HUDController hud, Transform parent) {
-        hud.levelCompleteScreen = Make("LevelCompleteScreen", parent, false);
+        hud.levelCompleteScreen = FullScreen(Make("LevelCompleteScreen", parent, false));
         var s = hud.levelCompleteScreen.transform;
         // The booyah text's clip ends on ActivatePanel, which opens the score panel.
         var text = MakeImage("BooyahText", s);

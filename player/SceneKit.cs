@@ -19,6 +19,12 @@ public static class SceneKit {
         return go;
     }
 
+    /// <summary>Marks a screen built as a full-screen panel: while shown it covers the buttons made before it.</summary>
+    public static GameObject FullScreen(GameObject screen) {
+        screen.AddComponent<FullScreenPanel>();
+        return screen;
+    }
+
     public static T Add<T>(string name, Transform parent = null, bool active = true) where T : Component {
         return Make(name, parent, active).AddComponent<T>();
     }
@@ -86,3 +92,6 @@ public static class SceneKit {
         return help;
     }
 }
+
+/// <summary>Marks a full-screen panel (SceneKit.FullScreen).</summary>
+public class FullScreenPanel : MonoBehaviour { }

@@ -104,6 +104,7 @@ public class DataManager : MonoBehaviour
 
 			//Reset variables
 			dirtyLevel = null;
+			CodeEntryController.unlockTarget = null;
 			// Both fields are cleared before the screen change so the work is not repeated on the
 			// next frame.
 			dirtyCode = null;
@@ -214,7 +215,7 @@ public class DataManager : MonoBehaviour
 			}
 
 			//We found a matching unlock code!
-			if (matchFound)
+			if (matchFound && CodeEntryController.unlockTarget != null)
 			{	//Note that data needs to be recorded and stored locally
 				// Only stores the match. Nothing is written until the next Update, so the callback
 				// reports success before the save.

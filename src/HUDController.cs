@@ -113,8 +113,10 @@ public class HUDController : MonoBehaviour {
 	}
 
 	public void HideInstructions() {
-		screen = GameScreen.HUD;
-		characterTabs.SetActive(true);
+		if (!GameManager.gamePaused) {
+			screen = GameScreen.HUD;
+			characterTabs.SetActive(true);
+		}
 		instructions.gameObject.SetActive(false);
 	}
 

@@ -34,15 +34,11 @@ public class MenuController : MonoBehaviour {
         LoadingScreen.FadeOut();
         AudioManager.FadeVolumeUp();
 
-		// The first launch shows the intro and clears the flag; later launches destroy the intro
-		// and go straight to levels.
+		// The first launch shows the intro and clears the flag; later launches go straight to levels.
 		if (DataManager.firstPlay) {	// If this is the first time the user plays
 			GoToScreen (Screens.Intro);	//    Show the intro screen
 			DataManager.firstPlay = false;
-		} else {						//  Otherwise remove the intro screen
-			// After this the intro reference is destroyed, so going to the intro screen again
-			// would touch a destroyed object.
-			Destroy(introScreen);
+		} else {						//  Otherwise go to the levels
             Resources.UnloadUnusedAssets();
             System.GC.Collect();
 

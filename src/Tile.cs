@@ -23,8 +23,7 @@ public class Tile : MonoBehaviour
 
     public void PasteContent(GameObject copiedContent)
     {
-        // The index is taken from the current content, not from copiedContent.
-        contentIndex = grid.tileSet.tiles.ToList().IndexOf(content);
+        contentIndex = grid.tileSet.tiles.ToList().IndexOf(GetOriginalPrefab(copiedContent));
         ApplyContent(copiedContent);
     }
 

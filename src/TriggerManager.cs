@@ -44,10 +44,8 @@ public class TriggerManager : MonoBehaviour
             {
                 ColourCodedTile tile = GetComponent<ColourCodedTile>();
                 ColourCoder targetColourCoder = t.target.GetComponentInChildren<ColourCoder>();
-                // This returns rather than continues, so later Triggers on this object are not
-                // colour coded once a target has no ColourCoder.
                 if (targetColourCoder == null)
-                    return;
+                    continue;
 
                 ColourCoder.DoColourCode(tile.colour, tile.matsToColourCode, false);
                 targetColourCoder.SetColour(tile.colour);

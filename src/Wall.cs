@@ -57,6 +57,7 @@ public class Wall : MonoBehaviour {
             anim = GetComponent<Animation>();
 
         AnimateUp();
+        isUp = true;
     }
 
     public void MoveDown () {
@@ -64,6 +65,7 @@ public class Wall : MonoBehaviour {
             anim = GetComponent<Animation>();
 
         AnimateDown();
+        isUp = false;
     }
 
     public void ToggleUpDownState () {
@@ -204,7 +206,7 @@ public class Wall : MonoBehaviour {
         // A wall cannot be dragged while any character is on its tile or has just left it.
         foreach (Character c in GameManager.characters) {
             Tile tileOn = c.currentTile.tile;
-            Tile lastTileOn = c.lastTile.tile;
+            Tile lastTileOn = c.lastTile != null ? c.lastTile.tile : tileOn;
             if (tileOn == myTile || lastTileOn == myTile)
                 return false;
 

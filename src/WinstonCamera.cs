@@ -94,6 +94,8 @@ public class WinstonCamera : MonoBehaviour {
             }
         }
 		else if (GameManager.isRetry) {
+			while (GameManager.GetWinston() == null)
+				yield return null;
 			Transform winston = GameManager.GetWinston().transform;
 
 			// A 0.1 duration is also completed in one frame.

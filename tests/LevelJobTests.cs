@@ -15,6 +15,11 @@ public class LevelJobTests {
         Game.Do("click NextScreen");
         Assert.Contains("InstructionTitle: FLOOR TILES", Game.Show());
         Assert.False(Game.Shown("NextScreen"));        // 1-1 teaches two pages only
+        var pages = typeof(Level).GetProperty("instructions");
+        var own = pages.GetValue(Director.currentLevel);
+        pages.SetValue(Director.currentLevel, null);   // as a level with no pages of its own (2-1) has them
+        Assert.Contains("NullReferenceException", Game.Do("click PreviousScreen"));   // logged; the game goes on
+        pages.SetValue(Director.currentLevel, own);
         Game.Do("click Ready");
         Assert.Equal("Screens: StartSignScreen", Game.Screens());
         Assert.Equal("True", PlayerPrefs.GetString("Mechanic_Floor"));
@@ -28,7 +33,11 @@ public class LevelJobTests {
         Assert.Contains("StartSignLevel: Level 1-1", sign);
         Game.Do("wait 3");
         Assert.Contains("mode Focus", Game.Show());                  // the camera's overview
-        Game.Play();
+        Assert.DoesNotContain("Exception", Game.Do("drag Wall \"Wall Slot Down\""));   // not before play, nobody has stepped
+        Assert.Equal("Wall Slot Up", Game.Find("Wall").transform.parent.name);
+        Game.Until(() => GameManager.isGameActive);
+        Game.Do("drag Wall \"Wall Slot Down\"");
+        Assert.Equal("Wall Slot Down", Game.Find("Wall").transform.parent.name);
         Game.Do("wait 2");
         Assert.Contains("GameTimer: 00:02", Game.Show());
         Assert.NotEqual("Row 9 Column 1", Game.Character("Winston").currentTile.GetComponentInParent<Tile>().name);
@@ -97,12 +106,21 @@ public class LevelJobTests {
         Assert.Equal(timer, Game.Text("GameTimer"));
         Game.Do("click ShowInstructionsFromButton");
         Assert.True(Game.Shown("InstructionsScreen"));
+        Assert.Contains("\"ResumeGame\" is covered", Game.Do("click ResumeGame"));   // the pages lie over the pause screen
+        Game.Do("click Ready");                                       // back to the pause screen
+        Assert.False(Game.Shown("CharacterTabs"));
         Game.Do("click ResumeGame", "wait 2");
         Assert.NotEqual(timer, Game.Text("GameTimer"));
-        Game.Do("click PauseGame", "click ReplayLevelPause", "wait 2.5");
+        Game.Do("click PauseGame", "click ShowInstructionsFromButton", "click Ready");
+        Assert.Contains("Pause:Restart", Game.Do("click ReplayLevelPause", "wait 2.5"));
         Assert.True(GameManager.isRetry);
         Assert.Contains("about Row 9", Game.Show());                 // straight to Winston, no overview
-        Game.Do("wait 3", "click PauseGame", "click LeaveGamePause", "wait 2");
+        for (int i = 0; i < 4; i++) {                                 // every replay reaches play
+            Game.WaitForPlay();
+            Game.Do("click PauseGame", "click ReplayLevelPause", "wait 1");
+        }
+        Game.WaitForPlay();
+        Game.Do("click PauseGame", "click LeaveGamePause", "wait 2");
         Assert.Contains("Scene: Menu", Game.Show());
         Assert.True(Game.Shown("LevelSelection1"));                   // the level's stage is open
     }
@@ -123,7 +141,7 @@ public class LevelJobTests {
         Game.Do(Game.FillGap);
         Assert.DoesNotContain("Tab ", Game.Show());                  // both on screen
         for (int i = 0; i < 6; i++) Game.Do("scroll 1");
-        Game.Do("drag \"Row 9 Column 1\" \"Row 14 Column 7\"", "wait 1");   // the view moves up and right, away from them
+        Game.Do("drag \"Row 9 Column 1\" \"Row 14 Column 7\"", "drag \"Row 9 Column 1\" \"Row 14 Column 7\"", "wait 1");   // the view moves up and right, away from them
         string shown = Game.Show();
         Assert.Contains("Tab Winston: shown at screen (64, 36)", shown);   // at the bottom left edge, towards Winston
         Assert.Contains("ALARM", shown);                               // a character heads for the enabled trap
@@ -170,6 +188,7 @@ public class LevelJobTests {
         Assert.Equal(270, tile.content.transform.localEulerAngles.z, 1);
         At("Row 1 Column 2").PasteContent(board.tileSet.tiles[1]);
         Assert.Equal("Drag Tile", At("Row 1 Column 2").content.name);
+        Assert.Equal(1, At("Row 1 Column 2").contentIndex);
         tile.DeleteContent();
         Assert.Null(tile.content);
 
@@ -179,6 +198,10 @@ public class LevelJobTests {
         Assert.Equal("Wall Slot Right", wall.transform.parent.name);
         Assert.False(wall.GetComponent<Collider>().enabled);
         blank.MoveWall(WallSlot.Right, true);
+        Assert.True(wall.GetComponent<Collider>().enabled);
+        wall.GetComponent<Wall>().ToggleUpDownState();
+        Assert.False(wall.GetComponent<Collider>().enabled);
+        wall.GetComponent<Wall>().ToggleUpDownState();
         Assert.True(wall.GetComponent<Collider>().enabled);
         blank.RemoveWallSlot(WallSlot.Right);
         Assert.True(wall == null);

@@ -52,7 +52,8 @@ public class MenuJobTests {
         Assert.Equal("Screens: IntroScreen", Game.Screens());
         Game.Do("click OnPressNextButton");
         Assert.Equal("Screens: LevelSelectScreen", Game.Screens());
-        Game.Do("click GoToSettings", "click GoToIntro");
+        Game.Relaunch();
+        Game.Do("wait 1.5", "click GoToSettings", "click GoToIntro");
         Assert.Equal("Screens: IntroScreen", Game.Screens());
         Assert.True(Game.Shown("IntroText1"));
     }

@@ -91,6 +91,13 @@ public class RuleTests {
         Game.Do("click GoToLevels", "click SelectLevel6-1", "click OnUpArrowPressed1", "click OnUpArrowPressed1",
             "click OnDownArrowPressed2", "click OnDownArrowPressed3", "click OnDownArrowPressed4", "click OnDownArrowPressed4", "click OnUseCodePressed");
         Assert.Equal("UNLOCKED", PlayerPrefs.GetString("6-1_Bonus"));
+        // With no level to unlock a right code (B A A D) is refused and stays unused.
+        string log = Game.Do("click GoToCodeUnlock", "click OnUpArrowPressed1", "click OnDownArrowPressed2", "click OnUpArrowPressed3",
+            "click OnUpArrowPressed3", "click OnUseCodePressed", "wait 0.1");
+        Assert.Equal("INCORRECT CODE.", Game.Text("ErrorMessage"));
+        Assert.DoesNotContain("Exception", log);
+        Assert.False(PlayerPrefs.HasKey("Code_1_0_0_3"));
+        Game.Do("click HideErrorScreen", "click GoToLevels");
         Game.Do("click SelectLevel6-2", "click OnUpArrowPressed1", "click OnUpArrowPressed1",
             "click OnDownArrowPressed2", "click OnDownArrowPressed3", "click OnDownArrowPressed4", "click OnDownArrowPressed4", "click OnUseCodePressed");
         Assert.Equal("YOU HAVE ALREADY REDEEMED THIS CODE.", Game.Text("ErrorMessage"));
@@ -177,7 +184,7 @@ public class RuleTests {
     public void Triggers_RequiredTriggersGateAndCharacterOnTargetBlocksAllButToggles() {
         Game.Play();
         var bridge = Game.Find("Bridge").GetComponent<BridgeTile>();
-        var toggle = Game.Find("Toggle Trigger").GetComponents<Trigger>()[0];
+        var toggle = Game.Find("Toggle Trigger").GetComponents<Trigger>()[1];
         toggle.DoAction();                                            // the click trigger has not fired yet
         Assert.True(bridge.isOpen);
         var marks = Game.Find("Bridge Indicators").transform;

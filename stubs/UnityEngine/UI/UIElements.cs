@@ -35,9 +35,10 @@ namespace UnityEngine.UI {
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
 
         // A click as the pointer would make it: only an active, enabled, interactable button reacts.
+        // A listener's exception is logged and the game goes on, as Unity's event system does.
         public bool HostClick() {
             if (!IsActive() || !interactable) return false;
-            onClick.Invoke();
+            try { onClick.Invoke(); } catch (System.Exception e) { Debug.LogException(e); }
             return true;
         }
     }
