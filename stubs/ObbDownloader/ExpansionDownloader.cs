@@ -1,10 +1,9 @@
 // Stand-in for the store's expansion-file (OBB) downloader plugin (a device service): instead of
 // fetching from the store it copies the file named by SourcePath, a host setting, to ExpansionPath
-// in chunks on a background task, so the progress rises while it runs.
+// in chunks on a background thread of its own, so the progress rises while it runs.
 using System;
 using System.IO;
 using System.Threading;
-using System.Threading.Tasks;
 
 namespace ObbDownloader {
     public static class ExpansionDownloader {
@@ -51,7 +50,8 @@ namespace ObbDownloader {
             }
             running = true;
             string source = SourcePath, target = ExpansionPath;
-            Task.Run(() => Copy(source, target));
+            // A thread of its own: a pool thread may start late when the pool is busy.
+            new Thread(() => Copy(source, target)) { IsBackground = true }.Start();
         }
 
         private static void Copy(string source, string target) {
