@@ -241,7 +241,7 @@ public class Character : MonoBehaviour
 	{
 		float z = this.transform.eulerAngles.z;
 		// The cast truncates, so z=90 gives index 1, z=180 gives 2 and z=179.9 gives 1.
-		float zRot = (z > 0)? z : 360 + z;
+		float zRot = (z >= 0)? z : 360 + z;
 		float degrees = zRot / 90f;
 		direction = (MoveDirection)(int)degrees;
     }

@@ -30,7 +30,7 @@ public class EndTile : GameTile
       // Disable character so that they can't be controlled to move.
       character.enabled = false;
 
-      StartCoroutine(DoExit());
+      StartCoroutine(DoExit(character));
     }
   }
 
@@ -38,7 +38,7 @@ public class EndTile : GameTile
   /// The arrival is reported first, and then the character is eased toward endMoveTarget for about
   /// 0.8 seconds before it is hidden.
   /// </summary>
-  private IEnumerator DoExit()
+  private IEnumerator DoExit(Character character)
   {
     GameManager.CharacterMadeItToEnd(character);
 

@@ -109,9 +109,9 @@ public class InstructionsController : MonoBehaviour {
 		bool showPrevious = current.id > 0;
 		bool showNext = current.id < System.Enum.GetValues(typeof(InstructionType)).Length - 1;
 
-		// With time stopped (pause) all pages are browsable; otherwise only neighbours in the
-		// level's instruction list are reachable.
-		if (GameManager.instance != null && Time.timeScale != 0) {
+		// With time stopped (pause) or no instruction list all pages are browsable; otherwise only
+		// neighbours in the level's instruction list are reachable.
+		if (GameManager.instance != null && Time.timeScale != 0 && Director.currentLevel.instructions != null) {
 			//When in game, you can only go from one instruction screen to another in sequence.
 			List<int> sequence = new List<int>();
 			foreach (InstructionType instruction in Director.currentLevel.instructions) {

@@ -62,8 +62,7 @@ public class Level
 
     public bool IsParentStageUnlocked()
     {
-        // Looks the stage up by the level id, not by the level's own stage.
-        Stage parent = GameSettings.GetStage(id);
+        Stage parent = GameSettings.GetStage(stage.id);
 
         return parent.unlocked;
     }

@@ -21,9 +21,9 @@ public class Logger : MonoBehaviour {
 	void Update() {
 
 		if (Application.isMobilePlatform) {
-			// Input.acceleration is in g, so this fires above 1g. It toggles on every frame the
-			// shake stays above that.
-			if (Input.acceleration.sqrMagnitude > 1f) {
+			// Input.acceleration is in g and gravity alone gives 1g, so this fires above 2g. It
+			// toggles on every frame the shake stays above that.
+			if (Input.acceleration.sqrMagnitude > 4f) {
 				ToggleConsoleWindow();
 			}
 		}

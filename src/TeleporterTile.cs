@@ -254,6 +254,12 @@ public class TeleporterTile : GameTile
 
   private void PlayTeleporterActiveLoopSound()
   {
+    // A delayed Invoke does not restart the loop on a teleporter that was turned off meanwhile.
+    if (!isEnabled)
+    {
+      return;
+    }
+
     sound.clip = GameplayAudio.instance.teleporterLoop;
     sound.loop = true;
     sound.Play();

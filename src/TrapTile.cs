@@ -135,15 +135,14 @@ public class TrapTile : GameTile
             TabManager.instance.DisableTabs();
         }
 
+        // Set before the 0.25 s wait, so no other trap starts its own sequence within that window.
+        hasTrapActivated = true;
         yield return new WaitForSeconds(0.25f);
 
         GameplayAudio.PlayGameOver();
 
         Character character = characterTransform.GetComponent<Character>();
         character.Died();
-        // The flag is set only after the 0.25 s wait, so another trap entered within that window
-        // can still start its own sequence.
-        hasTrapActivated = true;
         // Time scale is reset, so the death sequence plays at normal speed.
         Time.timeScale = 1.0f;
 
@@ -200,8 +199,7 @@ public class TrapTile : GameTile
 
     public void PlayTrapEnabledSound()
     {
-      // The guard checks the clip already on the source, not trapOnSound.
-      if(sound == null || sound.clip == null)
+      if(sound == null || trapOnSound == null)
       {
         Debug.LogWarning("Missing sound clip on: " + this.name);
         return;

@@ -18,7 +18,8 @@ public class LevelJobTests {
         var pages = typeof(Level).GetProperty("instructions");
         var own = pages.GetValue(Director.currentLevel);
         pages.SetValue(Director.currentLevel, null);   // as a level with no pages of its own (2-1) has them
-        Assert.Contains("NullReferenceException", Game.Do("click PreviousScreen"));   // logged; the game goes on
+        Assert.DoesNotContain("Exception", Game.Do("click PreviousScreen"));
+        Assert.True(Game.Shown("NextScreen"));          // no list: every page is browsable
         pages.SetValue(Director.currentLevel, own);
         Game.Do("click Ready");
         Assert.Equal("Screens: StartSignScreen", Game.Screens());

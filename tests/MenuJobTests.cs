@@ -228,9 +228,15 @@ public class MenuJobTests {
         Assert.Contains("[red] [Error]download failed", shown);
         Game.Do("key D");
         Assert.DoesNotContain("Debug Console", Game.Show());
-        // On a phone the key does nothing.
+        // On a phone the key does nothing; a phone lying still (gravity and noise, about 1g) neither,
+        // a shake toggles it.
         Game.ToMenu();
         Game.Do("key D");
+        Input.HostSetAcceleration(new Vector3(0, 0.1f, -1.02f));
+        UnityHost.RunFrame();
         Assert.DoesNotContain("Debug Console", Game.Show());
+        Input.HostSetAcceleration(new Vector3(0, 2.5f, -1f));
+        UnityHost.RunFrame();
+        Assert.Contains("Debug Console", Game.Show());
     }
 }

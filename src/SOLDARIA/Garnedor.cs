@@ -19,8 +19,8 @@ namespace SOLDARIA
 		private static bool _instantiated = false;
 
 		/// <summary>
-		/// Not reset by OnDestroy, so trackers are created only once even if the singleton object
-		/// is replaced.
+		/// Reset when the singleton is destroyed, so a replacement singleton creates its own
+		/// trackers.
 		/// </summary>
 		public static bool initialized = false;
 
@@ -121,6 +121,10 @@ namespace SOLDARIA
 		void OnDestroy()
 		{
 			_instantiated = false;
+			if (_instance == this)
+			{
+				initialized = false;
+			}
 		}
 
 		void Awake()
