@@ -485,7 +485,7 @@ public class DataManager : MonoBehaviour
 		{	//We have a stored language. Load it in.
 			// Only "French" is recognised. Any other stored text, including "English", falls back
 			// to English.
-			var storedLanguage = PlayerPrefs.GetString(languageKey.ToString());
+			var storedLanguage = PlayerPrefs.GetString(languageKey);
 
 			//See which setting was stored
 			switch (storedLanguage)

@@ -25,7 +25,7 @@ public class DragTile : GameTile
 	
 	void GenerateBase ()
 	{
-		GameObject generatedBase = Instantiate(moveBase, myTransform.position, Quaternion.identity) as GameObject;
+		GameObject generatedBase = Instantiate(moveBase, myTransform.position, Quaternion.identity);
 		generatedBase.transform.parent = myTransform.parent;
 		generatedBase.transform.localPosition = new Vector3(0, 0, -0.5f);
 		generatedBase.transform.localScale = Vector3.one;

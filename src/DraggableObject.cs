@@ -174,7 +174,7 @@ public class DraggableObject : MonoBehaviour
 	
 	void CreateGhost ()
 	{
-		ghost = Instantiate(ghostTarget) as GameObject;
+		ghost = Instantiate(ghostTarget);
 		ghost.name = "Ghost";
 		
 		Material ghostMat = ghost.GetComponentInChildren<Renderer>().material;

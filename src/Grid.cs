@@ -153,7 +153,7 @@ public class Grid: MonoBehaviour
 
     private Tile CreateTile(GameObject prefab, Vector3 position, int row, int column)
     {
-        GameObject newTile = Instantiate(prefab, position, Quaternion.identity) as GameObject;
+        GameObject newTile = Instantiate(prefab, position, Quaternion.identity);
         // The name is 1-based while row and column stay 0-based, and SortTilesByName relies on
         // these names.
         newTile.name = string.Format(namingScheme, row + 1, column + 1);

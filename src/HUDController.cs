@@ -215,7 +215,7 @@ public class HUDController : MonoBehaviour {
 			yield return new WaitForEndOfFrame();
 		}
 
-		GameObject starburst = Instantiate(starburstFX) as GameObject;
+		GameObject starburst = Instantiate(starburstFX);
 		starburst.transform.SetParent(badge);
 		starburst.transform.localPosition = Vector3.zero;
 

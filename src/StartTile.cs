@@ -28,7 +28,7 @@ public class StartTile : GameTile
 
         // The spawned character is scaled by the grid's tile size and keeps the prefab name,
         // without the Unity "(Clone)" suffix.
-        GameObject go = Instantiate(character, spawnPoint.position, character.transform.rotation) as GameObject;
+        GameObject go = Instantiate(character, spawnPoint.position, character.transform.rotation);
         go.transform.localScale *= tile.grid.tileUnitSize;
         go.name = character.name;
         Character c = go.GetComponent<Character>();

@@ -77,7 +77,7 @@ public class Tile : MonoBehaviour
         DestroyContent();
         // The clone is renamed to the source name because GetOriginalPrefab matches prefabs by
         // name.
-        content = Instantiate(toClone, transform.position, toClone.transform.rotation) as GameObject;
+        content = Instantiate(toClone, transform.position, toClone.transform.rotation);
         content.name = toClone.name;
         SetContentTransform();
     }
