@@ -337,7 +337,6 @@ public class DraggableObject : MonoBehaviour
 	bool IsCharacterOnDesiredTile(Transform desiredPosition)
 	{
 		var desiredTile = desiredPosition.GetComponentInParent<GameTile>();
-		bool result = ((desiredTile != null) && (desiredTile.characters.Count > 0));
-		return result;
+		return (desiredTile != null) && (desiredTile.characters.Count > 0);
 	}
 }

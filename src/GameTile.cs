@@ -156,8 +156,7 @@ public class GameTile : MonoBehaviour
 
     private GameTile GetNeighbour(MoveDirection direction)
     {
-        GameTile neighbourTile = neighbours[direction];
-        return neighbourTile;
+        return neighbours[direction];
     }
 
     /// <summary>
@@ -181,12 +180,11 @@ public class GameTile : MonoBehaviour
       int d = (int)direction;
       int c = (int)characterDirection;
 
-      int i = d + (c - d) + d;
+      int i = d + c;
       if (i >= directionCount) 
       {
         i -= directionCount;
       }
-      MoveDirection relativeDirection = (MoveDirection)i;
-      return relativeDirection;
+      return (MoveDirection)i;
     }
 }

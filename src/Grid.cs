@@ -146,9 +146,7 @@ public class Grid: MonoBehaviour
     public Vector3 GetPosition(int row, int column)
     {
         float height = startPosition.y + row;
-        Vector2 position = new Vector2(column, height) * tileUnitSize;
-
-        return position;
+        return new Vector2(column, height) * tileUnitSize;
     }
 
     private Tile CreateTile(GameObject prefab, Vector3 position, int row, int column)
@@ -342,8 +340,7 @@ public class Grid: MonoBehaviour
 
     private Tile GetTileAtPosition(int row, int column)
     {
-        Tile tileAtPosition = tiles.Find(tile => tile.column == column && tile.row == row);
-        return tileAtPosition;
+        return tiles.Find(tile => tile.column == column && tile.row == row);
     }
 
     public void RefreshTiles()

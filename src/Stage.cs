@@ -91,8 +91,7 @@ public class Stage
 
     public Level GetLastLevel()
     {
-        var level = levels.OrderByDescending(level2 => level2.id).FirstOrDefault();
-        return level;
+        return levels.OrderByDescending(level => level.id).FirstOrDefault();
     }
 
     private bool IsUnlocked()

@@ -130,14 +130,12 @@ public class Tile : MonoBehaviour
         }
 
         // Null entries become empty names, so the positions still line up with the indices.
-        string[] names = grid.tileSet.tiles.Select(t => t != null ? t.transform.name : string.Empty).ToArray();
-        return names;
+        return grid.tileSet.tiles.Select(t => t != null ? t.transform.name : string.Empty).ToArray();
     }
 
     private GameObject GetOriginalPrefab(GameObject tilePrefab)
     {
-        GameObject originalPrefab = grid.tileSet.tiles.ToList().Find(prefab => prefab.name == tilePrefab.name);
-        return originalPrefab;
+        return grid.tileSet.tiles.ToList().Find(prefab => prefab.name == tilePrefab.name);
     }
 
     private void OnDrawGizmosSelected()

@@ -202,7 +202,6 @@ public class Wall : MonoBehaviour {
 
     bool CanBeDragged () {
         bool moveable = wallType == WallType.Moveable;
-        bool isUp = this.isUp;
         // A wall cannot be dragged while any character is on its tile or has just left it.
         foreach (Character c in GameManager.characters) {
             Tile tileOn = c.currentTile.tile;
