@@ -180,7 +180,7 @@ public class Character : MonoBehaviour
 		visitedTiles.Add(pathTile);
 
 		// Arbitrary
-		for (int i = 0; i < 5; ++i)
+		for (int i = 0; i < GameSettings.alarmTilesToCheck; ++i)
 		{
 			Waypoint nextWaypoint = pathTile.GetNextWaypoint(pathDir);
 			pathDir = nextWaypoint.direction;

@@ -11,7 +11,7 @@ public class DataManager : MonoBehaviour
 	private const string soundKey			= "Sound_Enabled";			//Bool indicating if sound is on / off
 	private const string levelBadgesKey		= "Badges_{0}-{1}";			//Number of badges earned on a specific Stage and Level Id
 	private const string mechanicKey		= "Mechanic_{0}";			//Key noting that the player saw a game mechanic
-	private const int maxBadgesPerLevel		= 3;						//Max badges available per level
+	public const int maxBadgesPerLevel		= 3;						//Max badges available per level
 
 	//Local data
 	[HideInInspector] public static bool firstPlay = true;								//True if this person has never played the game before, false if they have

@@ -109,7 +109,7 @@ public class Director : MonoBehaviour {
         AudioManager.FadeVolumeDown();
         // WaitForSeconds uses scaled time, so with timeScale at 0 this never resumes; callers set
         // it back to 1 first.
-        yield return new WaitForSeconds(0.5f);
+        yield return new WaitForSeconds(LoadingScreen.fadeTime);
         if(doLoadingScene) {
             LoadScene(Director.loadingSceneName);
         } else {

@@ -39,7 +39,7 @@ public class EnvironmentInfo : MonoBehaviour {
 		levelSelectLabelShadow.text = levelSelectLabel.text;
 		environmentSelectLabel.text = stage.title;
 		// Maximum is three badges per level, so with 5 levels this reads e.g. "7/15".
-		badgesEarnedLabel.text = string.Format(badgesEarnedFormat, stage.badgesEarned, stage.levels.Count*3);
+		badgesEarnedLabel.text = string.Format(badgesEarnedFormat, stage.badgesEarned, stage.levels.Count*DataManager.maxBadgesPerLevel);
 		badgeRequirementLabel.text = stage.badgeRequirement.ToString();
 
 		// Exactly one of the unlocked and locked panels is shown at a time.

@@ -409,7 +409,7 @@ void DelayedRestart() {
 void DelayedExit() {
     HUDController.instance.destroyOnLoad = true;
     Destroy(gameObject);
-    Director.TransitionToScene("Menu");
+    Director.TransitionToScene(Director.mainMenuSceneName);
 }
 #endregion
 }

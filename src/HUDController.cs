@@ -75,7 +75,7 @@ public class HUDController : MonoBehaviour {
 	//used "Init" because cannot use "Start" or "Awake", and calling functions externally causes problems
 	private void Init() {
 		// With destroyOnLoad set, the HUD removes itself when the Loading scene becomes active.
-		if (SceneManager.GetActiveScene().name == "Loading" && destroyOnLoad)
+		if (SceneManager.GetActiveScene().name == Director.loadingSceneName && destroyOnLoad)
 			Destroy(gameObject);
 
 		UpdateGameTimer(0);
