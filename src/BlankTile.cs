@@ -56,20 +56,20 @@ public class BlankTile : GameTile
 
 	public void MoveWall(WallSlot slot, bool up)
 	{
-		GameObject wallTile = GetGameObjectFromWallSlot (slot);
+		GameObject wallGo = GetGameObjectFromWallSlot (slot);
 		
-		if (wallTile == null)
+		if (wallGo == null)
 		{
 			Debug.LogError ("[Level Design] A wall does not exist in the selected slot.");
 			return;
 		}
 		
-		Wall tile = wallTile.GetComponent<Wall> ();
+		Wall wall = wallGo.GetComponent<Wall> ();
 		
 		if (up)
-			tile.MoveUp ();
+			wall.MoveUp ();
 		else
-			tile.MoveDown ();
+			wall.MoveDown ();
 	}
 
 	GameObject GetGameObjectFromWallSlot (WallSlot slot)

@@ -89,8 +89,8 @@ public class InstructionsController : MonoBehaviour {
 		// Converts a target page into a relative step from the current page, e.g. from page 1 to
 		// page 4 gives delta 3, and the move snaps instantly.
 		int target = (int)instructionType;
-		int me = (int)current.instructionType;
-		int delta = target - me;
+		int currentIndex = (int)current.instructionType;
+		int delta = target - currentIndex;
 		fastMove = true;
 		GoToInstruction(delta);
 	}

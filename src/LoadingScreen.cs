@@ -65,8 +65,8 @@ public class LoadingScreen : MonoBehaviour {
 		if (instance != null) {
 			instance.loadingStatus.SetActive (true);
 			// Text is refreshed before the fade so the overlay shows the current language.
-			LoadFromLocalization RefreshUI = instance.GetComponentInChildren<LoadFromLocalization>();
-			RefreshUI.RefreshText ();
+			LoadFromLocalization localizedText = instance.GetComponentInChildren<LoadFromLocalization>();
+			localizedText.RefreshText ();
             instance.loadingImage.overrideSprite = Resources.Load<Sprite> ("UI/" + rocketLogo);
             DoFade (instance.fadeAnim, fadeInName);
 		}

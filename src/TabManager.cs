@@ -29,7 +29,7 @@ public class TabManager : MonoBehaviour {
 
 	public void EnableTab(Transform character, bool activate) {
 
-		CharacterTab characterTab = GetCharacter(character);
+		CharacterTab characterTab = GetCharacterTab(character);
 		characterTab.gameObject.SetActive(activate);
 		characterTab.SetCharacterTransform(character);
 
@@ -37,7 +37,7 @@ public class TabManager : MonoBehaviour {
 
 	public void SetAlarm(Transform character, bool activate) {
 
-		CharacterTab characterTab = GetCharacter(character);
+		CharacterTab characterTab = GetCharacterTab(character);
 		characterTab.SetAlarm(activate);
 
 	}
@@ -46,7 +46,7 @@ public class TabManager : MonoBehaviour {
 	/// Tabs match by GameObject name against the character's name. The first match wins, and the
 	/// result is null when no tab matches.
 	/// </summary>
-	private CharacterTab GetCharacter(Transform character) {
+	private CharacterTab GetCharacterTab(Transform character) {
 
 		foreach (GameObject tab in tabs) {
 			if (tab.name == character.name) {
